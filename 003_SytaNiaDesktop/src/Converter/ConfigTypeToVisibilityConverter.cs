@@ -1,0 +1,26 @@
+using MelriVik.Omni.Domain.DataModel.Base.Setup;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Data;
+using System;
+
+namespace SytaNia.Desktop.Converter;  
+
+/// <summary>
+/// Shows the element only when the bound SettingsConfigType equals the parameter. The parameter
+/// must be a SettingsConfigType, not a string, or the cast throws.
+/// </summary>
+public class ConfigTypeToVisibilityConverter : IValueConverter {
+    public object Convert(object value, Type targetType, object parameter, string language) {
+        var enumValue = (SettingsConfigType)value;
+        var enumValueToCompare = (SettingsConfigType)parameter;
+        if (enumValue == enumValueToCompare) {
+            return Visibility.Visible;
+        } else {
+            return Visibility.Collapsed;
+        }
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, string language) {
+        return null;
+    }
+}

@@ -23,6 +23,11 @@ public enum SystemSettingType
     /// Value stored as a bool
     /// </summary>
     Bool = 3,
+
+    /// <summary>
+    /// Value stored as DateTime ticks
+    /// </summary>
+    DateTime = 4,
 }
 
 /// <summary>

@@ -32,7 +32,7 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
                                         HexColor = dr["HexColor"].ToString(),
                                         Url = dr["Url"].ToString(),
                                         SecurityStandard = (SettingsConfigSecurityStandard)dr.GetInt32(dr.GetOrdinal("SecurityStandard")),
-                                        UrlType = 0,
+                                        UrlType = (SettingsConfigUrlType)dr.GetInt32(dr.GetOrdinal("UrlType")),
                                         SettingsConfigType = (SettingsConfigType)dr.GetInt32(dr.GetOrdinal("ConfigType")),
                                         ComputerName = dr["ComputerName"].ToString(),
                                         Parameters = dr["Parameters"].ToString(),

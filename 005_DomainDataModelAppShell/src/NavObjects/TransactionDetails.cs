@@ -1,0 +1,8 @@
+namespace Domain.DataModel.AppShell.NavObjects;
+
+/// <summary>
+/// Details of an EFT transaction request; no field of it is read yet.
+/// </summary>
+public class TransactionDetails
+{
+}

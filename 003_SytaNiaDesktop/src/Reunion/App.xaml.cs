@@ -13,7 +13,6 @@ using MelriVik.Omni.Domain.DataModel.Base.Log;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using MelriVik.Omni.Domain.Services.Base.AppShell.SystemSettings;
 using MelriVik.Omni.Domain.Services.Base.Logs;
-using MelriVik.Omni.Domain.Services.Base.Setup;
 using MelriVik.Omni.Domain.Services.Base.Telemetry;
 using MelriVik.Omni.Infrastructure.Data.SQLite.AppShell.SystemSettings;
 using MelriVik.Omni.Infrastructure.Data.SQLite.Logs;
@@ -88,8 +87,6 @@ namespace SytaNia.Desktop.Reunion
         /// </summary>
         public App()
         {
-            Windows.UI.ViewManagement.ApplicationView.PreferredLaunchWindowingMode = Windows.UI.ViewManagement.ApplicationViewWindowingMode.Auto;
-
             var serviceCollection = new ServiceCollection();
             ConfigureServices(serviceCollection);
             ServiceProvider = serviceCollection.BuildServiceProvider();

@@ -21,12 +21,10 @@ using Microsoft.UI.Xaml.Automation.Peers;
 using Microsoft.UI.Xaml.Automation.Provider;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
-using Microsoft.UI.Xaml.Diagnostics;
 using Microsoft.UI.Xaml.Markup;
 using Microsoft.UI.Xaml.Media;
 using WinRT;
 using WinRT.Interop;
-using WinRT.SytaNia_Desktop_ReunionVtableClasses;
 
 #pragma warning disable CS0169
 #pragma warning disable CS0414
@@ -34,9 +32,7 @@ using WinRT.SytaNia_Desktop_ReunionVtableClasses;
 
 namespace SytaNia.Desktop.Reunion.Dialog
 {
-    [global::WinRT.WinRTRuntimeClassName("Microsoft.UI.Xaml.IUIElementOverrides")]
-	[global::WinRT.WinRTExposedType(typeof(global::WinRT.SytaNia_Desktop_ReunionVtableClasses.SytaNia_Desktop_Reunion_Dialog_AuthDialogWinRTTypeDetails))]
-	public sealed class AuthDialog : global::Microsoft.UI.Xaml.Controls.ContentDialog, global::Microsoft.UI.Xaml.Markup.IComponentConnector
+	public sealed partial class AuthDialog : global::Microsoft.UI.Xaml.Controls.ContentDialog
 	{
 		/// <summary>
 		/// Username and Password read from whatever AuthModel is set as DataContext. If the
@@ -51,36 +47,6 @@ namespace SytaNia.Desktop.Reunion.Dialog
 			// The dialog takes its XamlRoot from the page. A ContentDialog needs a XamlRoot before
 			// it can be shown, so the page must already be in a visual tree.
 			XamlRoot = page.XamlRoot;
-		}
-
-		[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.UI.Xaml.Markup.Compiler", " 3.0.0.2512")]
-		private bool _contentLoaded;
-
-		[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.UI.Xaml.Markup.Compiler", " 3.0.0.2512")]
-		[global::System.Diagnostics.DebuggerNonUserCode]
-		public void InitializeComponent()
-		{
-			if (_contentLoaded)
-				return;
-
-			_contentLoaded = true;
-
-			var resourceLocator = new global::System.Uri("ms-appx:///Dialog/AuthDialog.xaml");
-			global::Microsoft.UI.Xaml.Application.LoadComponent(this, resourceLocator, global::Microsoft.UI.Xaml.Controls.Primitives.ComponentResourceLocation.Application);
-		}
-
-		[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.UI.Xaml.Markup.Compiler", " 3.0.0.2512")]
-		[global::System.Diagnostics.DebuggerNonUserCode]
-		public void Connect(int connectionId, object target)
-		{
-			_contentLoaded = true;
-		}
-
-		[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.UI.Xaml.Markup.Compiler", " 3.0.0.2512")]
-		[global::System.Diagnostics.DebuggerNonUserCode]
-		public global::Microsoft.UI.Xaml.Markup.IComponentConnector GetBindingConnector(int connectionId, object target)
-		{
-			return null; 
 		}
 	}
 }

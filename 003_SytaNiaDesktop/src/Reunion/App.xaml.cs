@@ -399,7 +399,7 @@ namespace SytaNia.Desktop.Reunion
             {
                 bool main = CrossSettings.Current.GetValueOrDefault("MainWindowFullScreenKey", true);
                 bool dual = CrossSettings.Current.GetValueOrDefault("DualDisplayWindowFullScreenKey", true);
-                LogService.GetInstance().Log(LogLevel.Information, $"FullScreen settings: {fullScreenMigrationOutcome}. " + $"Effective MainWindowFullScreen={main}, DualDisplayWindowFullScreen={dual}");
+                LogService.GetInstance().Log(LogLevel.Info, $"FullScreen settings: {fullScreenMigrationOutcome}. " + $"Effective MainWindowFullScreen={main}, DualDisplayWindowFullScreen={dual}");
             }
             catch { /* diagnostic logging must never break startup */ }
         }
@@ -561,7 +561,7 @@ namespace SytaNia.Desktop.Reunion
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Information, ex);//not found
+                LogService.GetInstance().Log(LogLevel.Info, ex);//not found
             }
 
             if (string.IsNullOrEmpty(branding))
@@ -688,9 +688,9 @@ namespace SytaNia.Desktop.Reunion
                 var session = BrowserRun.GetCurrentSession();
                 if (session != null)
                 {
-                    LogService.GetInstance().Log(LogLevel.Information, "App exiting - cleaning up browser session");
+                    LogService.GetInstance().Log(LogLevel.Info, "App exiting - cleaning up browser session");
                     await session.CloseAsync();
-                    LogService.GetInstance().Log(LogLevel.Information, "Browser cleanup complete");
+                    LogService.GetInstance().Log(LogLevel.Info, "Browser cleanup complete");
                 }
             }
             catch (Exception ex)

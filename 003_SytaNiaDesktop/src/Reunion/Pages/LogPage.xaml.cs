@@ -83,7 +83,7 @@ public sealed partial class LogPage : Page
     private void AppLogs_OnTapped(object sender, TappedRoutedEventArgs e)
     {
         LogViewModel viewModel = (LogViewModel)DataContext;
-        logType = LogType.Application;
+        logType = LogType.App;
         viewModel.LoadLogs(logType);
     }
 

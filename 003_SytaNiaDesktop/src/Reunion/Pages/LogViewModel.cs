@@ -41,7 +41,7 @@ public class LogViewModel : BaseViewModel
         // Both lists are fetched before DisplayLogs is set, so tab switches read cached lists.
         // Because this is async void, callers cannot await it, and a tab tapped before it finishes
         // shows a list that is still null.
-        appLogs = await LogService.GetInstance().GetAsync(LogLevel.All, LogType.Application);
+        appLogs = await LogService.GetInstance().GetAsync(LogLevel.All, LogType.App);
         consoleLogs = await LogService.GetInstance().GetAsync(LogLevel.All, LogType.Console);
         DisplayLogs = appLogs;
     }
@@ -49,7 +49,7 @@ public class LogViewModel : BaseViewModel
     public void LoadLogs(LogType type)
     {
         // Any type other than Application shows the console list.
-        if (type == LogType.Application)
+        if (type == LogType.App)
             DisplayLogs = appLogs;
         else
             DisplayLogs = consoleLogs;

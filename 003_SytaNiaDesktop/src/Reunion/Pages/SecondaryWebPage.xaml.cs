@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using SytaNia.Desktop.Reunion.Utils.Utils;
+using static SytaNia.Desktop.Reunion.Utils.Utils;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Navigation;
 using Microsoft.Web.WebView2.Core;

@@ -1,14 +1,8 @@
-using LocalizationResourceManager;
-using SytaNia.Desktop.Reunion.EMVIntegration;
 using SytaNia.Desktop.Reunion.Pages;
-using SytaNia.Desktop.Reunion.Scale;
-using SytaNia.Desktop.Reunion.SignaturePad;
 using SytaNia.Desktop.Reunion.Utils;
-using SytaNia.Desktop.Reunion.WebView;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using MelriVik.Omni.Domain.DataModel.Base.Telemetry;
-using MelriVik.Omni.Domain.DataModel.Hardware.WIN.Switch.Signature;
 using MelriVik.Omni.Domain.Services.Base;
 using MelriVik.Omni.Domain.Services.Base.AppShell.SystemSettings;
 using MelriVik.Omni.Domain.Services.Base.Telemetry;
@@ -32,7 +26,6 @@ using Windows.ApplicationModel;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using Grid = Microsoft.UI.Xaml.Controls.Grid;
-using WindowsGrid = Windows.UI.Xaml.Controls.Grid;
 using TextBlock = Microsoft.UI.Xaml.Controls.TextBlock;
 using Colors = Microsoft.UI.Colors;
 using Visibility = Microsoft.UI.Xaml.Visibility;
@@ -216,7 +209,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 				if (string.IsNullOrEmpty(SelectedConfig.Url))
 				{
 					UrlInvalid = true;
-					UrlError = SimplifiedUrlModel.LocalizeError(UrlErrorCode.UrlEmpty);
+					UrlError = SimplifiedUrlModel.LocalizeError(UrlErrorCode.Empty);
 				}
 				else
 				{

@@ -7,7 +7,7 @@ using SytaNia.Desktop.Reunion.Pages.Settings;
 using SytaNia.Desktop.Reunion.Utils;
 using SytaNia.Desktop.Reunion.Utils.Browser.Launch;
 using SytaNia.Desktop.Reunion.Utils.Messages;
-using SytaNia.Desktop.Reunion.Utils.Utils;
+using static SytaNia.Desktop.Reunion.Utils.Utils;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

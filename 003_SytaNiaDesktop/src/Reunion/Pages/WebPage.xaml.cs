@@ -2,11 +2,9 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Text.Json;
 using SytaNia.Desktop.Reunion.Dialog;
-using SytaNia.Desktop.Reunion.Models;
 using SytaNia.Desktop.Reunion.Screens;
 using SytaNia.Desktop.Reunion.Utils;
-using SytaNia.Desktop.Reunion.Utils.Utils;
-using DordaVia.Infrastructure.Data.SQLite.AppShell;
+using static SytaNia.Desktop.Reunion.Utils.Utils;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -368,7 +366,7 @@ public sealed partial class WebPage : Page
 
             try
             {
-                LogService.GetInstance().Log(LogLevel.Information, $"NewWindowRequested: {args.Uri}");
+                LogService.GetInstance().Log(LogLevel.Info, $"NewWindowRequested: {args.Uri}");
 
                 if (WebviewExtra?.CoreWebView2 != null)
                 {
@@ -465,7 +463,7 @@ public sealed partial class WebPage : Page
             {
                 string error = jsonData?.error;
 
-                LogService.GetInstance().Log(LogLevel.Information, $"POS: {error}", LogType.Server);
+                LogService.GetInstance().Log(LogLevel.Info, $"POS: {error}", LogType.Server);
             }
             else if (function == "ExitApp")
             {
@@ -479,7 +477,7 @@ public sealed partial class WebPage : Page
         }
         else if (!string.IsNullOrEmpty(thisDataOrAnyData))
         {
-            LogService.GetInstance().Log(LogLevel.Information, $"Web Console: {thisDataOrAnyData}", LogType.Script);
+            LogService.GetInstance().Log(LogLevel.Info, $"Web Console: {thisDataOrAnyData}", LogType.Script);
         }
     }
 
@@ -541,7 +539,7 @@ public sealed partial class WebPage : Page
     private async void NavigateToUrl(string url, bool retryWithoutAuth)
     {
         LogService.GetInstance().Log(LogLevel.Trace, $"NavigateToUrl: {Config.Url}");
-        LogService.GetInstance().Log(LogLevel.Information,$"Loading webpage with Config: {Config}");
+        LogService.GetInstance().Log(LogLevel.Info,$"Loading webpage with Config: {Config}");
         int noErrorCode = 0;
         int catchCode = 1;
         

@@ -208,7 +208,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 var appSettings = config?.AppSettings;
                 if (appSettings == null)
                 {
-                    LogService.GetInstance().Log(LogLevel.Information,
+                    LogService.GetInstance().Log(LogLevel.Info,
                         "Config import: no AppSettings element, fullscreen resolution skipped", LogType.File);
                     return;
                 }
@@ -235,7 +235,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                         appSettings.DualDisplayWindowFullScreen =
                             hasLegacyElement ? appSettings.WindowFullScreen : appSettings.MainWindowFullScreen;
                     }
-                    LogService.GetInstance().Log(LogLevel.Information, "Config import: split fullscreen format " +
+                    LogService.GetInstance().Log(LogLevel.Info, "Config import: split fullscreen format " +
                         $"(Main={appSettings.MainWindowFullScreen}, DualDisplay={appSettings.DualDisplayWindowFullScreen})",
                         LogType.File);
                 }
@@ -243,14 +243,14 @@ namespace SytaNia.Desktop.Reunion.Utils
                 {
                     appSettings.MainWindowFullScreen = appSettings.WindowFullScreen;
                     appSettings.DualDisplayWindowFullScreen = appSettings.WindowFullScreen;
-                    LogService.GetInstance().Log(LogLevel.Information, $"Config import: legacy MineRaFullScreen=" +
+                    LogService.GetInstance().Log(LogLevel.Info, $"Config import: legacy MineRaFullScreen=" +
                         $"{appSettings.WindowFullScreen} seeded into both fullscreen settings", LogType.File);
                 }
                 else
                 {
                     appSettings.MainWindowFullScreen = true;
                     appSettings.DualDisplayWindowFullScreen = true;
-                    LogService.GetInstance().Log(LogLevel.Information, "Config import: no fullscreen elements, " +
+                    LogService.GetInstance().Log(LogLevel.Info, "Config import: no fullscreen elements, " +
                         $"defaults applied ({true})", LogType.File);
                 }
             }
@@ -327,7 +327,7 @@ namespace SytaNia.Desktop.Reunion.Utils
             // keeps its current value.
             if (appSettings == null)
             {
-                LogService.GetInstance().Log(LogLevel.Information,
+                LogService.GetInstance().Log(LogLevel.Info,
                     "Config import: no AppSettings element, app settings not saved", LogType.File);
                 return;
             }

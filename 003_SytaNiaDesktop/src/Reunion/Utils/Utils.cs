@@ -13,7 +13,7 @@ namespace SytaNia.Desktop.Reunion.Utils
         public const string DefaultUrl = "https://pos.example/client/?shownavigation=0&showheader=0";
         public const string DefaultUser = "demo-user";
         public const string DefaultPassword = "PASSWORD_PLACEHOLDER";
-        public const SettingsConfigSecurityStandard DefaultSecurityStandard = SettingsConfigSecurityStandard.HTTP;
+        public const SettingsConfigSecurityStandard DefaultSecurityStandard = SettingsConfigSecurityStandard.Http;
         public const string DefaultComputerName = "pos.example";
         public const string DefaultPort = "";
         public const string DefaultWebService = "LSCentral";

@@ -7,7 +7,7 @@ using Microsoft.UI.Xaml.Controls;
 
 namespace SytaNia.Desktop.Reunion.Views
 {
-    public partial class MineRaFixedGrid : Microsoft.UI.Xaml.Controls.UserControl, Microsoft.UI.Xaml.Markup.IComponentConnector
+    public partial class MineRaFixedGrid : Microsoft.UI.Xaml.Controls.UserControl
     {
         /// <summary>
         /// MineRaFixedGrid

@@ -5,7 +5,7 @@ using Microsoft.UI.Xaml.Input;
 
 namespace SytaNia.Desktop.Reunion.Views
 {
-    public partial class MineRaGridItem : Microsoft.UI.Xaml.Controls.UserControl, Microsoft.UI.Xaml.Markup.IComponentConnector
+    public partial class MineRaGridItem : Microsoft.UI.Xaml.Controls.UserControl
     {
         /// <summary>
         /// MineRaGridItem

@@ -133,7 +133,7 @@ public class BrowserStateMonitor
             // Passing null restores the default thresholds. It does not start or stop the health
             // loop that StartAsync decides on.
             thresholds = monitoringThresholds ?? new MonitoringThresholds();
-            LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Monitoring thresholds configured: {thresholds}");
+            LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Monitoring thresholds configured: {thresholds}");
         }
     }
 
@@ -146,11 +146,11 @@ public class BrowserStateMonitor
         // one monitor loop.
         if (monitorTask != null && !monitorTask.IsCompleted)
         {
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Browser state monitor already running");
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Browser state monitor already running");
             return;
         }
 
-        LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Starting browser state monitor (interval: {monitoringIntervalMs}ms)");
+        LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Starting browser state monitor (interval: {monitoringIntervalMs}ms)");
 
         // Cancel any existing monitoring
         monitorCts?.Cancel();
@@ -169,12 +169,12 @@ public class BrowserStateMonitor
         
         if (monitorTask.IsFaulted)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Browser state monitor failed to start: " + monitorTask.Exception?.GetBaseException().Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Browser state monitor failed to start: " + monitorTask.Exception?.GetBaseException().Message);
             // The base exception is rethrown, not the AggregateException wrapper.
             throw monitorTask.Exception?.GetBaseException() ?? new Exception("Browser state monitor failed to start");
         }
 
-        LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Browser state monitor started successfully");
+        LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Browser state monitor started successfully");
         
         // Start periodic health check if any threshold monitoring is enabled
         if (thresholds.IsAnyMonitoringEnabled())
@@ -182,7 +182,7 @@ public class BrowserStateMonitor
             // The health loop shares monitorCts, so SignalStop and Stop end both loops together.
             // It starts only if some threshold is enabled when StartAsync runs.
             healthCheckTask = PeriodicHealthCheckLoopAsync(monitorCts.Token);
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Periodic health check enabled: " + thresholds.GetEnabledMonitoringSummary());
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Periodic health check enabled: " + thresholds.GetEnabledMonitoringSummary());
         }
     }
 
@@ -208,7 +208,7 @@ public class BrowserStateMonitor
     /// </summary>
     public void Stop()
     {
-        LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Stopping browser state monitor");
+        LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Stopping browser state monitor");
 
         monitorCts?.Cancel();
         
@@ -230,7 +230,7 @@ public class BrowserStateMonitor
         monitorTask = null;
         healthCheckTask = null;
         
-        LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Browser state monitor stopped");
+        LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Browser state monitor stopped");
     }
 
     /// <summary>
@@ -240,7 +240,7 @@ public class BrowserStateMonitor
     {
         try
         {
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Browser state monitor loop starting");
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Browser state monitor loop starting");
             
             while (!cancellationToken.IsCancellationRequested)
             {
@@ -263,16 +263,16 @@ public class BrowserStateMonitor
                 await UpdatePerformanceMetricsAsync();
             }
             
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Browser state monitor loop ending normally");
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Browser state monitor loop ending normally");
         }
         catch (OperationCanceledException)
         {
             // Normal cancellation
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Browser state monitor cancelled");
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Browser state monitor cancelled");
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Browser state monitor error: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Browser state monitor error: " + ex.Message);
         }
     }
 
@@ -308,17 +308,17 @@ public class BrowserStateMonitor
                             // Log significant changes
                             if (previousState.IsForeground != newState.IsForeground)
                             {
-                                LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Main window foreground changed: {previousState.IsForeground} ? {newState.IsForeground}");
+                                LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Main window foreground changed: {previousState.IsForeground} ? {newState.IsForeground}");
                             }
 
                             if (previousState.MonitorIndex != newState.MonitorIndex)
                             {
-                                LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Main window monitor changed: {previousState.MonitorIndex} ? {newState.MonitorIndex}");
+                                LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Main window monitor changed: {previousState.MonitorIndex} ? {newState.MonitorIndex}");
                             }
 
                             if (previousState.IsMaximized != newState.IsMaximized)
                             {
-                                LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Main window maximized changed: {previousState.IsMaximized} ? {newState.IsMaximized}");
+                                LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Main window maximized changed: {previousState.IsMaximized} ? {newState.IsMaximized}");
                             }
 
                             // This can trigger auto-restore, which moves focus or position and so
@@ -328,7 +328,7 @@ public class BrowserStateMonitor
                         catch (Exception handlerEx)
                         {
                             // Don't let handler exceptions propagate back to the monitor
-                            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error in main window state change handler: " + handlerEx.Message);
+                            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error in main window state change handler: " + handlerEx.Message);
                         }
                     });
                 }
@@ -336,7 +336,7 @@ public class BrowserStateMonitor
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error updating main window state: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error updating main window state: " + ex.Message);
         }
     }
 
@@ -370,12 +370,12 @@ public class BrowserStateMonitor
                             // Log significant changes
                             if (previousState.IsForeground != newState.IsForeground)
                             {
-                                LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Dual window foreground changed: {previousState.IsForeground} ? {newState.IsForeground}");
+                                LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Dual window foreground changed: {previousState.IsForeground} ? {newState.IsForeground}");
                             }
 
                             if (previousState.MonitorIndex != newState.MonitorIndex)
                             {
-                                LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Dual window monitor changed: {previousState.MonitorIndex} ? {newState.MonitorIndex}");
+                                LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Dual window monitor changed: {previousState.MonitorIndex} ? {newState.MonitorIndex}");
                             }
 
                             CheckWindowStateIssues(newState, "Dual");
@@ -383,7 +383,7 @@ public class BrowserStateMonitor
                         catch (Exception handlerEx)
                         {
                             // Don't let handler exceptions propagate back to the monitor
-                            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error in dual window state change handler: " + handlerEx.Message);
+                            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error in dual window state change handler: " + handlerEx.Message);
                         }
                     });
                 }
@@ -391,7 +391,7 @@ public class BrowserStateMonitor
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error updating dual window state: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error updating dual window state: " + ex.Message);
         }
     }
 
@@ -559,7 +559,7 @@ public class BrowserStateMonitor
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error reading performance metrics: " + ex.Message);
+                LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error reading performance metrics: " + ex.Message);
                 // Returning here leaves the previously stored metrics in place, so readers keep
                 // seeing the last good sample.
                 return;
@@ -579,7 +579,7 @@ public class BrowserStateMonitor
                     }
                     else
                     {
-                        LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + $"Failed to parse JS heap size: '{jsHeapResult}'");
+                        LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + $"Failed to parse JS heap size: '{jsHeapResult}'");
                     }
 
                     // This counts every element in the document, which is the figure compared
@@ -591,7 +591,7 @@ public class BrowserStateMonitor
                     }
                     else
                     {
-                        LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + $"Failed to parse DOM node count: '{domResult}'");
+                        LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + $"Failed to parse DOM node count: '{domResult}'");
                     }
                 }
                 catch
@@ -632,7 +632,7 @@ public class BrowserStateMonitor
                         }
                         catch (Exception handlerEx)
                         {
-                            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error in performance metrics handler: " + handlerEx.Message);
+                            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error in performance metrics handler: " + handlerEx.Message);
                         }
                     });
                 }
@@ -640,7 +640,7 @@ public class BrowserStateMonitor
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Error updating performance metrics: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Error updating performance metrics: " + ex.Message);
         }
     }
 
@@ -655,13 +655,13 @@ public class BrowserStateMonitor
         if (windowName == "Main" && state.MonitorIndex != config.MainWindowMonitorIndex)
         {
             string warning = $"{windowName} window is on monitor {state.MonitorIndex}, expected monitor {config.MainWindowMonitorIndex}";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + warning);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + warning);
             OnStateWarning?.Invoke(warning);
         }
         else if (windowName == "Dual" && session.GetConfiguration().EnableDualDisplay && state.MonitorIndex != config.DualWindowMonitorIndex)
         {
             string warning = $"{windowName} window is on monitor {state.MonitorIndex}, expected monitor {config.DualWindowMonitorIndex}";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + warning);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + warning);
             OnStateWarning?.Invoke(warning);
         }
 
@@ -670,7 +670,7 @@ public class BrowserStateMonitor
         if (shouldBeMaximized && !state.IsMaximized && !state.IsMinimized)
         {
             string warning = $"{windowName} window is not maximized in kiosk mode";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + warning);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + warning);
             OnStateWarning?.Invoke(warning);
         }
 
@@ -690,7 +690,7 @@ public class BrowserStateMonitor
             // Auto-restore focus if window lost it and is supposed to be in focus
             if (config.AutoRestoreFocus && !state.IsForeground && windowName == "Main")
             {
-                LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Auto-restoring focus to " + windowName + " window");
+                LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Auto-restoring focus to " + windowName + " window");
                 await RestoreFocusAsync();
             }
 
@@ -705,7 +705,7 @@ public class BrowserStateMonitor
                 if (state.MonitorIndex != expectedMonitor)
                 {
                     LogService.GetInstance().Log(
-                        LogLevel.WARN,
+                        LogLevel.Warning,
                         $"{LogPrefix}Auto-restoring {windowName} window to monitor {expectedMonitor}");
                     await RestorePositionAsync(windowName, expectedMonitor);
                 }
@@ -714,13 +714,13 @@ public class BrowserStateMonitor
             // Auto-restore maximize state of the main window in kiosk mode
             if (windowName == "Main" && config.AutoRestoreMaximize && config.StartInKioskMode && !state.IsMaximized && !state.IsMinimized)
             {
-                LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Auto-restoring maximize state for " + windowName + " window");
+                LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Auto-restoring maximize state for " + windowName + " window");
                 await RestoreMaximizeAsync();
             }
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Error in auto-restore: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Error in auto-restore: " + ex.Message);
         }
     }
 
@@ -742,16 +742,16 @@ public class BrowserStateMonitor
             
             if (success)
             {
-                LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Window focus restored successfully");
+                LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Window focus restored successfully");
             }
             else
             {
-                LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "SetForegroundWindow returned false - focus may not be restored");
+                LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "SetForegroundWindow returned false - focus may not be restored");
             }
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Failed to restore focus: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Failed to restore focus: " + ex.Message);
         }
     }
 
@@ -778,11 +778,11 @@ public class BrowserStateMonitor
                 await positioner.PositionDualWindowAsync(window);
             }
 
-            LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Window position restored to monitor {targetMonitor}");
+            LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Window position restored to monitor {targetMonitor}");
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Failed to restore position: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Failed to restore position: " + ex.Message);
         }
     }
 
@@ -802,11 +802,11 @@ public class BrowserStateMonitor
 
             await Task.Delay(100);
 
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Window maximize state restored");
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Window maximize state restored");
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Failed to restore maximize: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Failed to restore maximize: " + ex.Message);
         }
     }
 
@@ -835,7 +835,7 @@ public class BrowserStateMonitor
         if (metrics.WorkingSetMemoryMB > 1024) // > 1GB
         {
             string warning = $"High memory usage detected: {metrics.WorkingSetMemoryMB:F0} MB";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + warning);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + warning);
             OnStateWarning?.Invoke(warning);
         }
 
@@ -843,7 +843,7 @@ public class BrowserStateMonitor
         if (metrics.CpuUsagePercent > 80)
         {
             string warning = $"High CPU usage detected: {metrics.CpuUsagePercent:F1}%";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + warning);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + warning);
             OnStateWarning?.Invoke(warning);
         }
 
@@ -851,7 +851,7 @@ public class BrowserStateMonitor
         if (metrics.DomNodeCount > 10000)
         {
             string warning = $"Excessive DOM nodes detected: {metrics.DomNodeCount}";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + warning);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + warning);
             OnStateWarning?.Invoke(warning);
         }
     }
@@ -864,7 +864,7 @@ public class BrowserStateMonitor
         // Log current metrics if detailed logging is enabled
         if (thresholds.EnableDetailedLogging)
         {
-            LogService.GetInstance().Log(LogLevel.DEBUG, 
+            LogService.GetInstance().Log(LogLevel.Debug, 
                 $"{LogPrefix}[MONITOR] Memory:{metrics.WorkingSetMemoryMB:F0}MB CPU:{metrics.CpuUsagePercent:F1}% " +
                 $"DOM:{metrics.DomNodeCount} JSHeap:{metrics.JavaScriptHeapMB:F1}MB Threads:{metrics.ThreadCount}");
         }
@@ -918,7 +918,7 @@ public class BrowserStateMonitor
             state.ExceededCount++;
             
             string message = $"{metricName} threshold EXCEEDED: {currentValue:F1}{unit} > {threshold:F1}{unit}";
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + message);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + message);
             OnStateWarning?.Invoke(message);
             OnThresholdExceeded?.Invoke(metricName, currentValue, threshold);
             
@@ -939,7 +939,7 @@ public class BrowserStateMonitor
             var timeExceeded = state.LastRestoredTime - state.LastExceededTime;
             string message = $"{metricName} threshold RESTORED: {currentValue:F1}{unit} <= {threshold:F1}{unit} " +
                            $"(was exceeded for {timeExceeded.TotalMinutes:F1}min)";
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + message);
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + message);
             OnThresholdRestored?.Invoke(metricName, currentValue, threshold);
             
             // Show notification if enabled
@@ -961,7 +961,7 @@ public class BrowserStateMonitor
             {
                 string message = $"{metricName} STILL EXCEEDED: {currentValue:F1}{unit} > {threshold:F1}{unit} " +
                                $"(for {timeSinceAlert.TotalMinutes:F0}min)";
-                LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + message);
+                LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + message);
                 
                 // Show notification if enabled
                 if (thresholds.ShowBrowserNotifications)
@@ -985,7 +985,7 @@ public class BrowserStateMonitor
             var window = session.MainWindow;
             if (window?.DevToolsConnection == null)
             {
-                LogService.GetInstance().Log(LogLevel.DEBUG, LogPrefix + "Cannot show browser notification: No DevTools connection");
+                LogService.GetInstance().Log(LogLevel.Debug, LogPrefix + "Cannot show browser notification: No DevTools connection");
                 return;
             }
 
@@ -997,11 +997,11 @@ public class BrowserStateMonitor
             var result = await window.ExecuteScriptAsync(
                 Browser.DevTools.JavascriptInjections.BrowserThresholdNotification(escapedMessage, escapedType));
 
-            LogService.GetInstance().Log(LogLevel.DEBUG, LogPrefix + "Browser notification shown: " + "Result: " + result);
+            LogService.GetInstance().Log(LogLevel.Debug, LogPrefix + "Browser notification shown: " + "Result: " + result);
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.WARN, LogPrefix + "Failed to show browser notification: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Warning, LogPrefix + "Failed to show browser notification: " + ex.Message);
         }
     }
 
@@ -1015,7 +1015,7 @@ public class BrowserStateMonitor
             // The interval is read once. Changing thresholds later does not change the pace of a
             // loop that is already running.
             var interval = TimeSpan.FromMinutes(thresholds.PeriodicHealthCheckMinutes);
-            LogService.GetInstance().Log(LogLevel.INFO, $"{LogPrefix}Periodic health check loop starting (interval: {interval.TotalMinutes}min)");
+            LogService.GetInstance().Log(LogLevel.Info, $"{LogPrefix}Periodic health check loop starting (interval: {interval.TotalMinutes}min)");
 
             while (!cancellationToken.IsCancellationRequested)
             {
@@ -1027,25 +1027,25 @@ public class BrowserStateMonitor
                 // Create a summary of all enabled thresholds and their current status
                 var healthCheckSummary = BuildHealthCheckSummary(currentMetrics);
                 
-                LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "[HEALTH CHECK] " + healthCheckSummary);
+                LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "[HEALTH CHECK] " + healthCheckSummary);
 
                 // Check if any thresholds are currently exceeded
                 var exceededThresholds = GetExceededThresholds();
                 if (exceededThresholds.Any())
                 {
                     LogService.GetInstance().Log(
-                        LogLevel.WARN, 
+                        LogLevel.Warning, 
                         $"{LogPrefix}[HEALTH CHECK] Thresholds exceeded: {string.Join(", ", exceededThresholds)}");
                 }
             }
         }
         catch (OperationCanceledException)
         {
-            LogService.GetInstance().Log(LogLevel.INFO, LogPrefix + "Periodic health check cancelled");
+            LogService.GetInstance().Log(LogLevel.Info, LogPrefix + "Periodic health check cancelled");
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.ERROR, LogPrefix + "Periodic health check error: " + ex.Message);
+            LogService.GetInstance().Log(LogLevel.Error, LogPrefix + "Periodic health check error: " + ex.Message);
         }
     }
 

@@ -4,7 +4,6 @@ using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using SytaNia.Desktop.Reunion.Utils.Browser.Launch;
-using Vanara.PInvoke;
 
 namespace SytaNia.Desktop.Reunion.Utils.Browser
 {

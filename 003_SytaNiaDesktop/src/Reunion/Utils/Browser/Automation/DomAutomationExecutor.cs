@@ -32,7 +32,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Automation
             for (int i = 0; i < steps.Count; i++)
             {
                 var step = steps[i];
-                LogService.GetInstance().Log(LogLevel.Information, $"{logPrefix} Executing step {i + 1}/{steps.Count}: {step.StepName}");
+                LogService.GetInstance().Log(LogLevel.Info, $"{logPrefix} Executing step {i + 1}/{steps.Count}: {step.StepName}");
 
                 var result = await ExecuteStepAsync(step, cancellationToken);
                 if (!result.Success)
@@ -41,7 +41,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Automation
                     return result; // Fail-fast: return immediately on failure
                 }
 
-                LogService.GetInstance().Log(LogLevel.Information, logPrefix + " Step '" + step.StepName + "' completed successfully");
+                LogService.GetInstance().Log(LogLevel.Info, logPrefix + " Step '" + step.StepName + "' completed successfully");
             }
 
             // On success the result carries the name "All steps", not the last step's name.

@@ -50,7 +50,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
             catch (Exception ex)
             {
                 LogService.GetInstance().Log(
-                    LogLevel.ERROR,
+                    LogLevel.Error,
                     BrowserRun.LogPrefix + $"Failed to update StartupBrowser status: {ex.Message}");
                 return false;
             }
@@ -87,7 +87,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
             catch (Exception ex)
             {
                 LogService.GetInstance().Log(
-                    LogLevel.ERROR,
+                    LogLevel.Error,
                     BrowserRun.LogPrefix + $"Failed to update main status: {ex.Message}");
                 return false;
             }
@@ -101,7 +101,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
             if (!showNotifications)
             {
                 LogService.GetInstance().Log(
-                    LogLevel.INFO,
+                    LogLevel.Info,
                     BrowserRun.LogPrefix + $"StartupBrowser notification skipped (ShowNotifications=false): {message}");
                 return true;
             }
@@ -123,7 +123,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
             catch (Exception ex)
             {
                 LogService.GetInstance().Log(
-                    LogLevel.ERROR,
+                    LogLevel.Error,
                     BrowserRun.LogPrefix + $"Failed to show DevTools notification: {ex.Message}");
                 return false;
             }

@@ -451,9 +451,9 @@ public class BrowserConfiguration
 
             args.Add($"--allowed-origins=\"{allowedOrigins}\"");
 
-            LogService.GetInstance().Log(LogLevel.Information,
+            LogService.GetInstance().Log(LogLevel.Info,
                 $"{BrowserRun.LogPrefix}FILE-LEVEL whitelist enabled: BrowserWaiting.html, BrowserShutdown.html + http/https");
-            LogService.GetInstance().Log(LogLevel.Information,
+            LogService.GetInstance().Log(LogLevel.Info,
                 $"{BrowserRun.LogPrefix}Security: Only specific HTML files accessible (LOW RISK)");
         }
         catch (Exception ex)
@@ -492,14 +492,14 @@ public class BrowserConfiguration
         // Add proper authentication based on scenario
         if (HasCredentials)
         {
-            LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Adding auth-blocking flags (automated login mode)");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Adding auth-blocking flags (automated login mode)");
             AddAutomatedLoginArguments(args);
         }
         else
         {
             // Windows Authentication scenario - no username/password available
             // Enable Windows Integrated Authentication for silent SSO (NTLM/Kerberos)
-            LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Adding Windows Integrated Authentication flags (NTLM/Kerberos silent auth)");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Adding Windows Integrated Authentication flags (NTLM/Kerberos silent auth)");
             AddWindowsIntegratedAuthArguments(args);
         }
 
@@ -533,7 +533,7 @@ public class BrowserConfiguration
 
         if (HasCredentials && BrowserType == BrowserType.Edge)
         {
-            LogService.GetInstance().Log(LogLevel.Information, 
+            LogService.GetInstance().Log(LogLevel.Info, 
                 $"{BrowserRun.LogPrefix}Edge with credentials: WebAuthentication will be disabled to prevent PIN prompts");
         }
 
@@ -610,14 +610,14 @@ public class BrowserConfiguration
         {
             // When credentials are provided, use guest mode to avoid PIN prompts
             args.Add("--guest");
-            LogService.GetInstance().Log(LogLevel.Information,
+            LogService.GetInstance().Log(LogLevel.Info,
                 $"{BrowserRun.LogPrefix}Edge: Guest mode enabled for automated login, WebAuthentication disabled");
         }
         else
         {
             // Windows Auth scenario - NO guest mode, use existing cached credentials
             // Still disable WebAuthentication to prevent PIN prompts
-            LogService.GetInstance().Log(LogLevel.Information,
+            LogService.GetInstance().Log(LogLevel.Info,
                 $"{BrowserRun.LogPrefix}Edge: No guest mode (allows cached credentials), WebAuthentication disabled to prevent PIN prompts");
         }
 

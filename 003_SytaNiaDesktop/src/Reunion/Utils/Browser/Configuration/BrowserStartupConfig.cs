@@ -103,13 +103,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
                 if (browserConfig.MainDisplayIndex != DefaultMainDisplayIndex)
                 {
                     browserConfig.SecondaryDisplayIndex = DefaultMainDisplayIndex;
-                    LogService.GetInstance().Log(LogLevel.INFO, $"SMART DEFAULT: Main on monitor {browserConfig.MainDisplayIndex}, setting dual to monitor {browserConfig.SecondaryDisplayIndex} (opposite)");
+                    LogService.GetInstance().Log(LogLevel.Info, $"SMART DEFAULT: Main on monitor {browserConfig.MainDisplayIndex}, setting dual to monitor {browserConfig.SecondaryDisplayIndex} (opposite)");
                 }
             }
             else if (browserConfig.MainDisplayIndex == browserConfig.SecondaryDisplayIndex)
             {
                 int alternativeMonitor = GetAlternativeMonitorIndex(browserConfig.MainDisplayIndex);
-                LogService.GetInstance().Log(LogLevel.WARNING, $"CONFLICT: Both main and dual on monitor {browserConfig.MainDisplayIndex}. Moving dual to monitor {alternativeMonitor}");
+                LogService.GetInstance().Log(LogLevel.Warning, $"CONFLICT: Both main and dual on monitor {browserConfig.MainDisplayIndex}. Moving dual to monitor {alternativeMonitor}");
                 browserConfig.SecondaryDisplayIndex = alternativeMonitor;
             }
 

@@ -54,7 +54,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 }
                 catch (Exception ex)
                 {
-                    LogService.GetInstance().Log(LogLevel.Normal, $"{BrowserRun.LogPrefix}IsRunning check exception: {ex.Message}");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}IsRunning check exception: {ex.Message}");
                     return false;
                 }
             }
@@ -92,7 +92,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 
                 if (process == null)
                 {
-                    LogService.GetInstance().Log(LogLevel.Critical, $"{BrowserRun.LogPrefix}Failed to start {browserName} process");
+                    LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Failed to start {browserName} process");
                     return false;
                 }
 
@@ -110,7 +110,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Critical, $"{BrowserRun.LogPrefix}Exception starting browser: {ex.Message}");
+                LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Exception starting browser: {ex.Message}");
                 throw;
             }
         }
@@ -175,13 +175,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 }
                 catch (Exception ex)
                 {
-                    LogService.GetInstance().Log(LogLevel.Normal, $"{BrowserRun.LogPrefix}CloseMainWindow failed: {ex.Message}");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}CloseMainWindow failed: {ex.Message}");
                 }
 
                 // Wait for graceful exit
                 if (!await WaitForExitAsync(timeoutMs))
                 {
-                    LogService.GetInstance().Log(LogLevel.Normal, $"{BrowserRun.LogPrefix}Browser did not exit gracefully, force killing");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Browser did not exit gracefully, force killing");
                     try
                     {
                         process.Kill();
@@ -192,7 +192,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                     catch (Exception ex)
                     {
                         // Process may have already exited between HasExited check and Kill
-                        LogService.GetInstance().Log(LogLevel.Normal, $"{BrowserRun.LogPrefix}Kill failed (process may have already exited): {ex.Message}");
+                        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Kill failed (process may have already exited): {ex.Message}");
                     }
                 }
                 else
@@ -202,7 +202,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Critical, $"{BrowserRun.LogPrefix}Error closing browser process: {ex.Message}");
+                LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error closing browser process: {ex.Message}");
             }
             finally
             {
@@ -215,7 +215,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                     }
                     catch (Exception ex)
                     {
-                        LogService.GetInstance().Log(LogLevel.Normal, $"{BrowserRun.LogPrefix}Error disposing process: {ex.Message}");
+                        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Error disposing process: {ex.Message}");
                     }
                     process = null;
                 }
@@ -281,7 +281,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             }
 
             // Log exit information
-            LogService.GetInstance().Log(LogLevel.Normal, $"{BrowserRun.LogPrefix}Browser process exited (PID: {pid})");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Browser process exited (PID: {pid})");
 
             // Raise to subscribers with exception handling to prevent crashes
             try
@@ -292,7 +292,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Critical, $"{BrowserRun.LogPrefix}Exception in ProcessExited handler: {ex.Message}");
+                LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Exception in ProcessExited handler: {ex.Message}");
             }
         }
 

@@ -104,7 +104,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
         /// </summary>
         public async Task<PhaseResult> StartSplashAsync(CancellationToken cancellationToken)
         {
-            LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "--- StartStartupBrowserAsync BEGIN ---");
+            LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "--- StartStartupBrowserAsync BEGIN ---");
 
             try
             {
@@ -150,7 +150,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
 
             try
             {
-                LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "CloseAsync() called - triggering shutdown pipeline via OnSessionClosed");
+                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "CloseAsync() called - triggering shutdown pipeline via OnSessionClosed");
                 RaiseSessionClosed();
                 // RaiseSessionClosed may only post the work. The fixed 3000 ms wait gives the
                 // posted shutdown pipeline time to run before the caller continues; nothing here
@@ -175,7 +175,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                     earlyWindowPositioner.StartAsync(cancellationToken),
                     dualMonitor.StartAsync(cancellationToken)
                 );
-                LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Dual display monitors started (early positioner + DevTools monitor)");
+                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Dual display monitors started (early positioner + DevTools monitor)");
             }
 
             // Thresholds are applied before StartAsync so the monitor's first checks already use
@@ -260,7 +260,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
         private void StopAllMonitorsInternal()
         {
             {
-                LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Stopping all monitors");
+                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Stopping all monitors");
 
                 try
                 {
@@ -288,7 +288,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 cleanupManager.TrackProcess(process);
                 
                 process.ProcessExited += OnBrowserProcessExited;
-                LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Subscribed to MainProcess exit event (PID: {process.ProcessId})");
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Subscribed to MainProcess exit event (PID: {process.ProcessId})");
             }
         }
 
@@ -318,12 +318,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 {
                     userShutdownRequested = true;
                     shouldInvoke = true;
-                    LogService.GetInstance().Log(LogLevel.Information, 
+                    LogService.GetInstance().Log(LogLevel.Info, 
                         BrowserRun.LogPrefix + "User requested shutdown - triggering shutdown pipeline");
                 }
                 else
                 {
-                    LogService.GetInstance().Log(LogLevel.Information, 
+                    LogService.GetInstance().Log(LogLevel.Info, 
                         BrowserRun.LogPrefix + "User shutdown already requested, ignoring duplicate");
                 }
             }
@@ -373,12 +373,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 {
                     sessionClosedRaised = true;
                     shouldInvoke = true;
-                    LogService.GetInstance().Log(LogLevel.Information, 
+                    LogService.GetInstance().Log(LogLevel.Info, 
                         BrowserRun.LogPrefix + "Session closed (process terminated) - cleanup only");
                 }
                 else
                 {
-                    LogService.GetInstance().Log(LogLevel.Information, 
+                    LogService.GetInstance().Log(LogLevel.Info, 
                         BrowserRun.LogPrefix + "OnSessionClosed already raised, ignoring duplicate call");
                 }
             }
@@ -430,7 +430,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
         public void OnBrowserMessageReceived(object sender, BrowserMessageReceivedEventArgs e)
         {
             var message = e.Message;
-            LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Browser message received: type={message.type}, state={message.state}");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Browser message received: type={message.type}, state={message.state}");
 
             if (message.type == "phaseCommand")
             {
@@ -453,13 +453,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             {
                 // GetString expects the element to be a JSON string or null.
                 var function = data["function"].GetString();
-                LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Browser command: " + function);
+                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Browser command: " + function);
                 // "ExitApp" maps to the "exit" sequence; "Initialized" is acknowledged without
                 // action.
                 switch (function)
                 {
                     case "ExitApp":
-                        LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Browser command: Exit");
+                        LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Browser command: Exit");
                         RaisePhaseCommand("exit");
                         break;
                     case "Initialized":
@@ -485,7 +485,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             switch (command)
             {
                 case "startMainPhase":
-                    LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Browser command: Start Main Phase");
+                    LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Browser command: Start Main Phase");
                     RaisePhaseCommand("main");
                     break;
 
@@ -505,7 +505,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                         string username = usernameElement.GetString();
                         string password = passwordElement.GetString();
 
-                        LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + $"Cancel with auth: username='{username}'");
+                        LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + $"Cancel with auth: username='{username}'");
 
                         // Plain ordinal string equality, so a null configured value matches only a
                         // null value sent by the page.
@@ -515,9 +515,9 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                             await SendAuthError("Invalid credentials. Please try again.");
                             return;
                         }
-                        LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Valid credentials");
+                        LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Valid credentials");
                     }
-                    LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Browser command: Cancel Startup");
+                    LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Browser command: Cancel Startup");
                     RaisePhaseCommand("shutdown");
                     break;
 
@@ -589,7 +589,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 // other value yields false.
                 if (cancelClicked?.Equals("true", StringComparison.OrdinalIgnoreCase) == true)
                 {
-                    LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Cancel detected (auth already verified via messaging)");
+                    LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Cancel detected (auth already verified via messaging)");
                     return true;
                 }
                 return false;
@@ -613,7 +613,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
             try
             {
                 RaiseSessionClosed();
-                LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Session closed event triggered after browser exit");
+                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Session closed event triggered after browser exit");
             }
             catch (Exception ex)
             {

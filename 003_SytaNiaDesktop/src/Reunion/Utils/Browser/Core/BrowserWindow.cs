@@ -116,7 +116,7 @@ public class BrowserWindow
             return false;
         }
 
-        LogService.GetInstance().Log(LogLevel.Information,
+        LogService.GetInstance().Log(LogLevel.Info,
             $"{BrowserRun.LogPrefix}" +
             $"MoveWindowToMonitor: Handle={NativeWindow.Value.Handle}, " +
             $"Title='{NativeWindow.Value.Title}', " +
@@ -126,7 +126,7 @@ public class BrowserWindow
 
         var result = Display.NativeMethods.MoveWindowToMonitor(NativeWindow.Value.Handle, monitorIndex, width, height);
 
-        LogService.GetInstance().Log(LogLevel.Information,
+        LogService.GetInstance().Log(LogLevel.Info,
             $"{BrowserRun.LogPrefix}MoveWindowToMonitor result: {result}");
 
         return result;
@@ -150,7 +150,7 @@ public class BrowserWindow
 
                 if (result)
                 {
-                    LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Window maximized using native Windows API");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Window maximized using native Windows API");
                 }
                 else
                 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using System.Threading.Tasks;
-using Vanara.PInvoke;
 using System.Linq;
 using System.Threading;
 using MelriVik.Omni.Domain.DataModel.Base.Log;

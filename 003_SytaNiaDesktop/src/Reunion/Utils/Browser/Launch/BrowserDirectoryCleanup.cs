@@ -1,6 +1,5 @@
 using SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
-using PInvoke;
 using System;
 using System.IO;
 using System.Threading;

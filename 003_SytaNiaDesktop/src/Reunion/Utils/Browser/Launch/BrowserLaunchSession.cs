@@ -2,7 +2,6 @@ using SytaNia.Desktop.Reunion.Utils.Browser.Core;
 using SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
-using PInvoke;
 using System;
 using System.Net.Http;
 using System.Threading;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using SytaNia.Desktop.Reunion.Utils.Browser.Log;
 
 namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
 {
@@ -24,7 +23,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         {
             if (string.IsNullOrWhiteSpace(userDataDir))
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     BrowserRun.LogPrefix + "SeedPasswordManagerDisabled: userDataDir is empty; skipping seed");
                 return;
             }
@@ -41,12 +40,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 // the JSON text.
                 File.WriteAllText(prefsPath, PreferencesJson, new UTF8Encoding(false));
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + $"Seeded Default/Preferences (password manager disabled) at {prefsPath}");
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     BrowserRun.LogPrefix + $"Failed to seed Default/Preferences: {ex.Message}; password save bubble may appear");
             }
         }

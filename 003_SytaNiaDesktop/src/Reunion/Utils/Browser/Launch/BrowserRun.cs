@@ -1,8 +1,6 @@
 using SytaNia.Desktop.Reunion.Utils.Browser.Configuration;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
-using SytaNia.Desktop.Reunion.Utils.Browser.Exceptions;
 using SytaNia.Desktop.Reunion.Utils.Browser.Display;
-using SytaNia.Desktop.Reunion.Utils.Browser.Log;
 using Microsoft.UI.Dispatching;
 using Microsoft.UI.Xaml;
 using Microsoft.Windows.ApplicationModel.Resources;
@@ -63,20 +61,20 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         /// Checks if browser startup should run and detects the browser type.
         /// Returns false if conditions are not met.
         /// </summary>
-        public static bool CheckBrowserStartup(Domain.DataModel.Base.Setup.SettingsConfig conf)
+        public static bool CheckBrowserStartup(MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig conf)
         {
             // Returns false only when no browser type is detected. If a run is already active it
             // still returns true and only logs a warning, so callers still get true.
             var conf2 = conf.BrowserType;
 
-            if (SytaNia.Desktop.Reunion.Utils.Browser.Configuration.BrowserStartupConfig.DetectBrowser(conf.WebView2Arguments, conf2) == Domain.DataModel.Base.Setup.BrowserType.None)
+            if (SytaNia.Desktop.Reunion.Utils.Browser.Configuration.BrowserStartupConfig.DetectBrowser(conf.WebView2Arguments, conf2) == MelriVik.Omni.Domain.DataModel.Base.Setup.BrowserType.None)
             {
                 return false;
             }
 
             if (IsRunning())
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                         LogPrefix + "Browser already starting or running - ignoring request");
 
                 return true;
@@ -88,7 +86,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         /// <summary>
         /// Starts a new browser launch session unless one is already in progress.
         /// </summary>
-        public static void Run(Domain.DataModel.Base.Setup.SettingsConfig settingsConfig, Domain.DataModel.Base.Setup.AppSettings appSettings)
+        public static void Run(MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig settingsConfig, MelriVik.Omni.Domain.DataModel.Base.Setup.AppSettings appSettings)
         {
             // The session is created and registered under the lock but started outside it.
             // Callbacks that fire during Run take runLock themselves, and with the lock released
@@ -99,7 +97,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             {
                 if (currentRun != null)
                 {
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                         LogPrefix + "Browser launch already in progress - ignoring duplicate request");
 
                     return;
@@ -118,7 +116,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 // returns.
                 currentRun = launchManager;
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Browser launch started");
             }
 
@@ -134,7 +132,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         /// </summary>
         private static void OnUserCancel()
         {
-            LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     "User cancelled browser startup via Cancel button");
 
             // Clear state so browser can be launched again
@@ -142,7 +140,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             {
                 currentRun = null;
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Browser session ended (user cancel) - ready for new launch");
             }
         }
@@ -161,7 +159,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             {
                 currentRun = null;
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Browser session ended (runtime error) - ready for new launch");
             }
         }
@@ -177,7 +175,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             if (result.IsCancelled)
             {
                 // Cancelled results skip the error dialog but still clear currentRun.
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     "Browser startup canceled by user - no error dialog shown");
 
                 // Reset so the browser can be launched again
@@ -195,7 +193,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             {
                 currentRun = null;
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Browser session ended (startup fail) - ready for new launch");
             }
         }
@@ -217,7 +215,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         {
             if (!string.IsNullOrEmpty(message))
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error,
                     "Browser runtime error: " + message);
             }
 
@@ -225,7 +223,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             // call this method simultaneously (e.g., during browser startup failures)
             if (Interlocked.CompareExchange(ref dialogShowing, 1, 0) != 0)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     LogPrefix + "Error dialog already showing - suppressing duplicate for: " + message);
                 return;
             }
@@ -256,7 +254,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                         catch (Exception showEx)
                         {
                             // Swallow: never let a dialog failure crash the app.
-                            LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error,
                                 $"{LogPrefix}Failed to show error dialog (suppressed, not rethrown): {showEx}");
                         }
                         finally
@@ -271,14 +269,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                     // cleared here instead.
                     if (!enqueued)
                     {
-                        LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                             LogPrefix + "Failed to enqueue error dialog (dispatcher queue rejected it)");
                         Interlocked.Exchange(ref dialogShowing, 0);
                     }
                 }
                 else
                 {
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                         LogPrefix + "No MainWindow available - error dialog not shown");
                     Interlocked.Exchange(ref dialogShowing, 0);
                 }
@@ -287,7 +285,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             {
                 // Never rethrow from here: this method is called from OnRuntimeException
                 // and OnStartupFail (callbacks). Rethrowing would crash the app.
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error,
                     $"{LogPrefix}Failed to prepare error dialog (suppressed, not rethrown): {ex}");
                 Interlocked.Exchange(ref dialogShowing, 0);
             }
@@ -298,7 +296,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         /// </summary>
         private static void OnSessionClosed(Core.BrowserSession session, string userDataDir)
         {
-            LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                LogPrefix + "OnSessionClosed - Browser session closed");
 
             // Clear state so browser can be launched again
@@ -306,7 +304,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             {
                 currentRun = null;
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Browser session ended (normal close) - ready for new launch");
             }
         }
@@ -327,7 +325,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 }
                 else
                 {
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         $"Display Identification: Found {monitors.Count} display(s)");
 
                     var sb = new System.Text.StringBuilder();
@@ -351,7 +349,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                         sb.AppendLine($"  {(isPrimary ? "PRIMARY DISPLAY" : "Secondary Display")}");
                         sb.AppendLine();
 
-                        LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"Monitor Index {i}: {width}×{height} at ({mon.rcMonitor.Left},{mon.rcMonitor.Top}) - {(isPrimary ? "Primary" : "Secondary")}");
                     }
 

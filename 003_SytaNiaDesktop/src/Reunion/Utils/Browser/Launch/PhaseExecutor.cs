@@ -1,6 +1,4 @@
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
-using SytaNia.Desktop.Reunion.Utils.Browser.Exceptions;
-using SytaNia.Desktop.Reunion.Utils.Browser.Log;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -97,7 +95,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 catch (OperationCanceledException)
                 {
                     // Convert any cancellation to a failed result so all phases share one exit path.
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         BrowserRun.LogPrefix + "Phase cancelled by OperationCanceledException");
                     // Cancellation is returned as Failed, not Cancelled, so callers checking
                     // IsCancelled will not see it as a cancellation.
@@ -106,7 +104,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 catch (Exception ex)
                 {
                     // A phase that throws ends the pipeline with a failed result instead of propagating.
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error,
                         BrowserRun.LogPrefix + "Phase threw exception: " + ex.Message);
                     return PhaseResult.Failed("Phase exception: " + ex.Message);
                 }
@@ -115,7 +113,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 // Success false.
                 if (result != null && !result.Success && result.CanContinue)
                 {
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                         BrowserRun.LogPrefix + "Phase soft-failed, continuing: " + result.ErrorMessage);
                     continue;
                 }
@@ -124,7 +122,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
                 {
                     string err = result?.ErrorMessage ?? "Phase returned null or unsuccessful result";
 
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                         BrowserRun.LogPrefix + "Pipeline halted: " + err);
 
                     // Returns the failing result itself, keeping its flags, and builds a new

@@ -13,12 +13,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         /// <summary>
         /// Browser startup configuration (settings file, URLs, browser type, etc.).
         /// </summary>
-        public Domain.DataModel.Base.Setup.SettingsConfig Conf { get; set; }
+        public MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig Conf { get; set; }
 
         /// <summary>
         /// Application settings with external URLs and configuration.
         /// </summary>
-        public Domain.DataModel.Base.Setup.AppSettings AppSettings { get; set; }
+        public MelriVik.Omni.Domain.DataModel.Base.Setup.AppSettings AppSettings { get; set; }
 
         /// <summary>
         /// Launch-specific startup configuration.

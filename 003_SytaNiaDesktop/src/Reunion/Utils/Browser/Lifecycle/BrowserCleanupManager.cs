@@ -85,7 +85,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
             if (processId > 0 && !trackedProcessIds.Contains(processId))
             {
                 trackedProcessIds.Add(processId);
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     $"{LogPrefix}Tracking browser process: PID {processId}");
                 // The lock file is rewritten on each new PID, so a crash still leaves the full
                 // current list on disk for the next startup to read.
@@ -156,7 +156,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 // which the caller treats as "nothing to kill".
                 if (!File.Exists(lockFilePath))
                 {
-                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         LogPrefix + "No lock file found");
                     return processIds;
                 }
@@ -180,7 +180,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     // never compares it with the current sessionId. If this is called after
                     // TrackProcess has written the current session into the file, the current
                     // session's own browsers are read back as orphans.
-                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         LogPrefix + "Lock file contains valid session ID from previous run: " + lockFileSessionId);
                 }
                 else
@@ -204,7 +204,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     }
                 }
 
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     $"{LogPrefix}Read {processIds.Count} orphaned browser PID(s) from lock file");
             }
             catch (Exception ex)
@@ -228,7 +228,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
             {
                 if (!File.Exists(lockFilePath))
                 {
-                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         LogPrefix + "No lock file found");
                     return processIds;
                 }
@@ -256,7 +256,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     return processIds; // Return empty - these PIDs belong to another instance!
                 }
 
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Lock file session ID matches our session ID - safe to use PIDs");
 
                 // Session ID matches - safe to read process IDs from remaining lines
@@ -268,7 +268,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     }
                 }
 
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     $"{LogPrefix}Read {processIds.Count} process ID(s) from verified lock file");
             }
             catch (Exception ex)
@@ -293,7 +293,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 
                 if (!Directory.Exists(userDataDirectory))
                 {
-                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         LogPrefix + "User data directory doesn't exist yet - not locked");
                     return false;
                 }
@@ -327,7 +327,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                         catch (IOException)
                         {
                             // It IS locked - another process has it open
-                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                 LogPrefix + "User data directory is LOCKED (detected via: " + Path.GetFileName(lockFile) + ")");
                             // IOException on an exclusive open means another process has the file
                             // open.
@@ -336,7 +336,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                         catch (UnauthorizedAccessException)
                         {
                             // Also counts as locked
-                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                 LogPrefix + "User data directory is LOCKED (access denied to: " + Path.GetFileName(lockFile) + ")");
                             // Access denied is also treated as held, so this path errs toward "a
                             // browser is running".
@@ -346,7 +346,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 }
 
                 // If no lock files are locked, directory is not locked
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "User data directory is NOT locked (all lock files accessible)");
                 return false;
             }
@@ -368,7 +368,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
         {
             try
             {
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "=== Checking for orphaned browsers from previous runs ===");
 
                 // FIRST: Check if user data directory is actually locked
@@ -377,7 +377,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     // Lock-file PIDs are read only when a browser still holds the data folder. In
                     // the unlocked case, the saved PIDs may already belong to unrelated processes,
                     // so they are discarded with the stale files instead.
-                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         LogPrefix + "User data directory is NOT locked - no orphaned browsers");
                     
                     // Clean up stale lock and session files
@@ -386,14 +386,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                         if (File.Exists(lockFilePath))
                         {
                             File.Delete(lockFilePath);
-                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                 LogPrefix + "Deleted stale lock file (no active browsers)");
                         }
                         
                         if (File.Exists(sessionIdFilePath))
                         {
                             File.Delete(sessionIdFilePath);
-                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                 LogPrefix + "Deleted stale session ID file (no active browsers)");
                         }
                     }
@@ -454,7 +454,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                             continue;
                         }
 
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}Killing orphaned browser: PID {pid} ({process.ProcessName})");
 
                         process.Kill();
@@ -463,13 +463,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                         process.WaitForExit(5000);
                         killedCount++;
 
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}? Killed orphaned browser: PID {pid}");
                     }
                     catch (ArgumentException)
                     {
                         // Process already gone
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}Process {pid} already exited");
                     }
                     catch (Exception ex)
@@ -485,14 +485,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     if (File.Exists(lockFilePath))
                     {
                         File.Delete(lockFilePath);
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Deleted lock file");
                     }
                     
                     if (File.Exists(sessionIdFilePath))
                     {
                         File.Delete(sessionIdFilePath);
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Deleted session ID file");
                     }
                 }
@@ -507,7 +507,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
 
                 // The 500 ms pause above gives killed processes time to release the data folder
                 // before a new browser is started on it.
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     $"{LogPrefix}=== Orphaned browser cleanup complete ({killedCount} killed) ===");
             }
             catch (Exception ex)
@@ -525,19 +525,19 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
         {
             try
             {
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     $"{LogPrefix}=== Closing all tracked browsers (count: {trackedProcessIds.Count}) ===");
 
                 // With nothing tracked, this returns before the deletion step, so an existing lock
                 // file and session file are left on disk.
                 if (trackedProcessIds.Count == 0)
                 {
-                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         LogPrefix + "No tracked browsers to close");
                     return;
                 }
 
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Tracked process IDs: " + string.Join(", ", trackedProcessIds));
 
                 // STEP 1: Try to gracefully close via DevTools connections
@@ -581,19 +581,19 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                             process.WaitForExit(5000);
                             closedCount++;
                             
-                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                 $"{LogPrefix}Killed tracked browser: PID {pid}");
                         }
                         else
                         {
-                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                 $"{LogPrefix}Browser already exited: PID {pid}");
                         }
                     }
                     catch (ArgumentException)
                     {
                         // Process doesn't exist - already exited
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}Browser process already gone: PID {pid}");
                     }
                     catch (Exception ex)
@@ -614,14 +614,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     if (File.Exists(lockFilePath))
                     {
                         File.Delete(lockFilePath);
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Deleted lock file");
                     }
                     
                     if (File.Exists(sessionIdFilePath))
                     {
                         File.Delete(sessionIdFilePath);
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Deleted session ID file");
                     }
                 }
@@ -631,7 +631,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                         LogPrefix + "Failed to delete cleanup files: " + ex.Message);
                 }
 
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     $"{LogPrefix}=== Browser cleanup complete ({closedCount} processes closed) ===");
             }
             catch (Exception ex)
@@ -648,7 +648,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
         {
             try
             {
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "Attempting graceful browser shutdown via DevTools...");
 
                 // Try to close via DevTools connections
@@ -656,12 +656,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                     try
                     {
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Closing main window DevTools connection...");
                         // Each DevTools connection is closed in its own try block, so a failure on
                         // one window does not stop the others from being closed.
                         await session.MainWindow.DevToolsConnection.CloseAsync();
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Main window DevTools closed");
                     }
                     catch (Exception ex)
@@ -675,10 +675,10 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                     try
                     {
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Closing dual window DevTools connection...");
                         await session.DualWindow.DevToolsConnection.CloseAsync();
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Dual window DevTools closed");
                     }
                     catch (Exception ex)
@@ -692,10 +692,10 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                     try
                     {
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Closing authentication window DevTools connection...");
                         await session.AuthenticationBrowserWindow.DevToolsConnection.CloseAsync();
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Authentication window DevTools closed");
                     }
                     catch (Exception ex)
@@ -710,12 +710,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                     try
                     {
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}Closing main browser process (PID: {session.MainProcess.ProcessId})...");
                         // The main process gets up to 10000 ms to exit. A failure or timeout here
                         // is logged only, because the force-kill step in the caller follows.
                         await session.MainProcess.CloseAsync(10000);
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             LogPrefix + "Main browser process closed");
                     }
                     catch (Exception ex)
@@ -756,7 +756,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     {
                         var process = System.Diagnostics.Process.GetProcessById(pid);
                         process.Kill();
-                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}Emergency killed tracked: PID {pid}");
                     }
                     catch (Exception ex)
@@ -785,7 +785,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                             if (processName.Contains("chrome") || processName.Contains("msedge"))
                             {
                                 process.Kill();
-                                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                                     $"{LogPrefix}Emergency killed from lock file: PID {pid}");
                             }
                         }
@@ -817,7 +817,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                 }
 
-                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     LogPrefix + "=== Emergency cleanup complete ===");
             }
             catch (Exception ex)

@@ -2,7 +2,6 @@ using SytaNia.Desktop.Reunion.Pages;
 using SytaNia.Desktop.Reunion.Utils.Browser.Configuration;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
 using SytaNia.Desktop.Reunion.Utils.Browser.Launch;
-using SytaNia.Desktop.Reunion.Utils.Browser.Storage;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
@@ -67,12 +66,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
                 _hardwareStation = new ServiceConnection(ServiceToCheck.HardwareStation, _config.HardwareStationComputer, _config.HardwareStationPort);
                 _serviceTier = new ServiceConnection(ServiceToCheck.ServiceTier, _config.ServiceTierComputer, _config.ServiceTierPort);
 
-                LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Service Checker: Starting service checks (HW Station: {_hardwareStation.IsValid}, Service Tier: {_serviceTier.IsValid})");
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: Starting service checks (HW Station: {_hardwareStation.IsValid}, Service Tier: {_serviceTier.IsValid})");
 
                 // Check if both services are disabled (no services to check)
                 if (!_hardwareStation.IsValid && !_serviceTier.IsValid)
                 {
-                    LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Service Checker: No services configured, skipping check");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: No services configured, skipping check");
                     return true;
                 }
 
@@ -89,7 +88,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
                         await _hardwareStation.Check(_settingsService, cancellationToken);
                         if (_hardwareStation.IsConnected)
                         {
-                            LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Service Checker: Hardware Station connected");
+                            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: Hardware Station connected");
                         }
                         else
                         {
@@ -108,7 +107,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
                         await _serviceTier.Check(_settingsService, cancellationToken);
                         if (_serviceTier.IsConnected)
                         {
-                            LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Service Checker: Service Tier connected");
+                            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: Service Tier connected");
                         }
                         else
                         {
@@ -122,7 +121,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
                     // All required services are connected (or disabled)
                     if (checkNextService)
                     {
-                        LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Service Checker: All required services are connected");
+                        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: All required services are connected");
                         return true;
                     }
 
@@ -134,7 +133,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
             }
             catch (OperationCanceledException)
             {
-                LogService.GetInstance().Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Service Checker: Cancelled");
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: Cancelled");
                 // Every failure path returns false, so the caller cannot tell cancellation apart
                 // from an error.
                 return false;

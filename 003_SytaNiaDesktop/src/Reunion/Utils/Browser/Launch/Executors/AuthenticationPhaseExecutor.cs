@@ -69,7 +69,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             // result rather than propagating.
             try
             {
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "Authenticating with NavUserPass Credentials...");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Authenticating with NavUserPass Credentials...");
                 // Prompt suppression is best effort. Its errors are swallowed so they can never
                 // fail the login. The 200 ms delay ignores the cancellation token.
                 try
@@ -85,7 +85,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 await WaitAndInsert(detector, cancellationToken, "Password", config.Password, true);
                 await WaitAndClick(detector, cancellationToken, "submitButton", true);
 
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "Authentication Complete");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Authentication Complete");
 
                 // The 2000 ms pause after submit honours cancellation, which surfaces here as a
                 // Failed result through the outer catch.
@@ -114,7 +114,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         {
             try
             {
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "Authenticating with Azure AD using DOM automation framework...");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Authenticating with Azure AD using DOM automation framework...");
 
                 try
                 {
@@ -133,11 +133,11 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 if (!result.Success)
                 {
                     // StepName identifies which built step stopped the sequence.
-                    LogService.GetInstance().Log(LogLevel.ERROR, $"{BrowserRun.LogPrefix}Azure AD authentication failed at step '{result.StepName}': {result.Message}");
+                    LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Azure AD authentication failed at step '{result.StepName}': {result.Message}");
                     return PhaseResult.Failed("Azure AD Auth failed: " + result.Message);
                 }
 
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "Azure AD Authentication Complete");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Azure AD Authentication Complete");
 
                 try
                 {
@@ -162,7 +162,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         {
             if (!await detector.WaitForElementAsync("#" + id, true, timeoutMs, 200, cancellationToken))
             {
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "SAAS Auth: " + id + " field not found");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "SAAS Auth: " + id + " field not found");
                 await Task.Delay(2000, cancellationToken);
                 return false;
             }
@@ -181,23 +181,23 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             {
                 if (!await detector.WaitForElementAsync("#" + id, true, 5000, 200, cancellationToken))
                 {
-                    LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "SAAS Auth: " + id + " button not found");
+                    LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "SAAS Auth: " + id + " button not found");
                     await Task.Delay(2000, cancellationToken);
                     return false;
                 }
 
-                LogService.GetInstance().Log(LogLevel.VERBOSE, BrowserRun.LogPrefix + "Element " + id + " found, verifying it's clickable...");
+                LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "Element " + id + " found, verifying it's clickable...");
 
                 // First, wait for the element to be truly clickable
                 bool isClickable = await WaitForElementToBeClickable(detector, id, cancellationToken);
 
                 if (!isClickable)
                 {
-                    LogService.GetInstance().Log(LogLevel.WARNING, BrowserRun.LogPrefix + "Element " + id + " exists but is not clickable (disabled, hidden, or covered)");
+                    LogService.GetInstance().Log(LogLevel.Warning, BrowserRun.LogPrefix + "Element " + id + " exists but is not clickable (disabled, hidden, or covered)");
                     return false;
                 }
 
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "Clicking " + id + " button...");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Clicking " + id + " button...");
                 await detector.ClickElementAsync("#" + id, true);
 
                 // Wait a bit for the click to process
@@ -206,17 +206,17 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 // Verify the click had an effect (element disappeared or became disabled)
                 if (await VerifyClickEffect(detector, id, cancellationToken))
                 {
-                    LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "Successfully clicked " + id + " button");
+                    LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Successfully clicked " + id + " button");
                     return true;
                 }
 
                 // Even if click verification failed, the click was sent, so return success
-                LogService.GetInstance().Log(LogLevel.WARNING, BrowserRun.LogPrefix + "Click on " + id + " may not have had expected effect, but continuing...");
+                LogService.GetInstance().Log(LogLevel.Warning, BrowserRun.LogPrefix + "Click on " + id + " may not have had expected effect, but continuing...");
                 return true;
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.ERROR, $"{BrowserRun.LogPrefix}Error clicking {id}: {ex.Message}");
+                LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error clicking {id}: {ex.Message}");
                 return false;
             }
         }
@@ -287,22 +287,22 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
 
                     if (clickabilityResult == "clickable")
                     {
-                        LogService.GetInstance().Log(LogLevel.VERBOSE, BrowserRun.LogPrefix + "Element " + id + " is clickable");
+                        LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "Element " + id + " is clickable");
                         return true;
                     }
 
-                    LogService.GetInstance().Log(LogLevel.VERBOSE, $"{BrowserRun.LogPrefix}Element {id} not yet clickable: {clickabilityResult}");
+                    LogService.GetInstance().Log(LogLevel.Trace, $"{BrowserRun.LogPrefix}Element {id} not yet clickable: {clickabilityResult}");
                 }
                 catch (Exception ex)
                 {
                     // Script errors are logged and the loop retries until the deadline.
-                    LogService.GetInstance().Log(LogLevel.VERBOSE, BrowserRun.LogPrefix + "Error checking clickability: " + ex.Message);
+                    LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "Error checking clickability: " + ex.Message);
                 }
 
                 await Task.Delay(500, cancellationToken);
             }
 
-            LogService.GetInstance().Log(LogLevel.WARNING, $"{BrowserRun.LogPrefix}Timeout waiting for {id} to be clickable after {timeoutMs}ms");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Timeout waiting for {id} to be clickable after {timeoutMs}ms");
             return false;
         }
 
@@ -338,16 +338,16 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 // logged and still treated as a success.
                 if (result == "removed" || result == "disabled" || result == "hidden")
                 {
-                    LogService.GetInstance().Log(LogLevel.VERBOSE, BrowserRun.LogPrefix + "Click effect verified: " + result);
+                    LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "Click effect verified: " + result);
                     return true;
                 }
 
-                LogService.GetInstance().Log(LogLevel.VERBOSE, BrowserRun.LogPrefix + "Element " + id + " unchanged after click");
+                LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "Element " + id + " unchanged after click");
                 return true; // Return true anyway since we did click it
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.VERBOSE, BrowserRun.LogPrefix + "Error verifying click effect: " + ex.Message);
+                LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "Error verifying click effect: " + ex.Message);
                 return true; // Return true anyway since we did attempt the click
             }
         }

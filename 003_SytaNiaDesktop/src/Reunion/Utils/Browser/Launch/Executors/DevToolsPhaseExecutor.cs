@@ -82,7 +82,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                             if (existingBrowserWindow != null)
                             {
                                 LogService.GetInstance()
-                                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Updating existing BrowserWindow with DevTools connection (preserving native handle)");
+                                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Updating existing BrowserWindow with DevTools connection (preserving native handle)");
                                 existingBrowserWindow.TargetId = browserWaitingTarget.Id;
                                 existingBrowserWindow.Title = browserWaitingTarget.Title;
                                 existingBrowserWindow.Url = browserWaitingTarget.Url;
@@ -137,12 +137,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 }
 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Initializing StartupBrowserBridge");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Initializing StartupBrowserBridge");
                 var startupBridge = new StartupBrowserBridge(mainWindow, true);
                 ctx.CurrentSession.StartupBrowserBridge = startupBridge;
 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "StartupBrowserBridge initialized successfully");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "StartupBrowserBridge initialized successfully");
                 return Task.FromResult(PhaseResult.Successful());
             }
             catch (Exception ex)
@@ -165,7 +165,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 if (cancelResult != null)
                 {
                     LogService.GetInstance()
-                        .Log(LogLevel.Information, BrowserRun.LogPrefix + "User clicked Cancel in BrowserWaiting.html");
+                        .Log(LogLevel.Info, BrowserRun.LogPrefix + "User clicked Cancel in BrowserWaiting.html");
                     return cancelResult;
                 }
 
@@ -187,7 +187,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             try
             {
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "[Startup] " + msg);
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "[Startup] " + msg);
 
                 if (ctx.CurrentSession?.StartupBrowserBridge != null)
                 {
@@ -221,7 +221,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 }
 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Enabling browser-to-app messaging...");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Enabling browser-to-app messaging...");
 
                 // The handler is hooked up only after console listening succeeds. Otherwise
                 // messaging is left off and startup still continues.
@@ -238,7 +238,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 window.MessageReceived += ctx.CurrentSession.OnBrowserMessageReceived;
 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Browser messaging enabled");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Browser messaging enabled");
 
                 // handle execution context resets/navigations so we can reinject bootstrap and messaging
                 void DevToolsConnectionOnOnEvent(JsonElement json)
@@ -260,7 +260,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                             await Task.Delay(150);
 
                             LogService.GetInstance()
-                                .Log(LogLevel.Information, BrowserRun.LogPrefix + "DevTools detected navigation/context reset - reinitializing messaging");
+                                .Log(LogLevel.Info, BrowserRun.LogPrefix + "DevTools detected navigation/context reset - reinitializing messaging");
 
                             try
                             {
@@ -276,7 +276,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                                 await window.ExecuteScriptAsync(JavascriptInjections.ChromeWebviewPostMessageVerification());
 
                                 LogService.GetInstance()
-                                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Reinitialized browser messaging and bridge after navigation");
+                                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Reinitialized browser messaging and bridge after navigation");
                             }
                             catch (Exception ex)
                             {
@@ -335,14 +335,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                     if (hasQueuedResult?.Equals("true", StringComparison.OrdinalIgnoreCase) == true)
                     {
                         LogService.GetInstance()
-                            .Log(LogLevel.Information, BrowserRun.LogPrefix + "Flushing queued messages from browser");
+                            .Log(LogLevel.Info, BrowserRun.LogPrefix + "Flushing queued messages from browser");
                         await window.ExecuteScriptAsync("window.flushMessageQueue()");
                     }
                     else
                     {
                         await window.ExecuteScriptAsync("window.flushMessageQueue()");
                         LogService.GetInstance()
-                            .Log(LogLevel.Information, BrowserRun.LogPrefix + "DevTools marked as ready (no queued messages)");
+                            .Log(LogLevel.Info, BrowserRun.LogPrefix + "DevTools marked as ready (no queued messages)");
                     }
                 }
                 catch (Exception ex)

@@ -29,7 +29,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             }
 
             LogService.GetInstance()
-                .Log(LogLevel.Information, BrowserRun.LogPrefix + "HandleExitAsync: Logout/exit triggered");
+                .Log(LogLevel.Info, BrowserRun.LogPrefix + "HandleExitAsync: Logout/exit triggered");
 
             try
             {
@@ -37,7 +37,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 // longer reach the app during shutdown.
                 window.MessageReceived -= ctx.CurrentSession.OnBrowserMessageReceived;
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Unsubscribed from browser messages during exit");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Unsubscribed from browser messages during exit");
             }
             catch (Exception ex)
             {
@@ -46,7 +46,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             }
 
             LogService.GetInstance()
-                .Log(LogLevel.Information, BrowserRun.LogPrefix + "Showing shutdown page immediately (HandleExitAsync)");
+                .Log(LogLevel.Info, BrowserRun.LogPrefix + "Showing shutdown page immediately (HandleExitAsync)");
             // Shutdown is requested even when the page injection failed, because
             // ShowShutdownPageAsync logs its errors and never throws.
             await ShowShutdownPageAsync(window);
@@ -60,13 +60,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             try
             {
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "ShowShutdownPageAsync - START");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "ShowShutdownPageAsync - START");
 
                 // stop any pending navigation so our document.open doesn't get clobbered
                 try 
                 { 
                     await window.ExecuteScriptAsync("window.stop()"); 
-                    LogService.GetInstance().Log(LogLevel.Information, BrowserRun.LogPrefix + "Stopped pending navigation"); 
+                    LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "Stopped pending navigation"); 
                 } 
                 catch (Exception ex) 
                 { 
@@ -74,17 +74,17 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 }
 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Injecting shutdown HTML using document.open/write...");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Injecting shutdown HTML using document.open/write...");
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, $"{BrowserRun.LogPrefix}Shutdown requires auth: {ctx.CurrentSession.CancelRequiresAuth}");
+                    .Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Shutdown requires auth: {ctx.CurrentSession.CancelRequiresAuth}");
                 // The script content depends on whether cancelling requires authentication and on
                 // the startup localization and styles.
                 var result = await window.ExecuteScriptAsync(BrowserShutdownJavascript.Get(ctx.CurrentSession.CancelRequiresAuth, ctx.CurrentSession.StartupConfig.Localization, ctx.CurrentSession.StartupConfig.Styles));
                 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Shutdown page injected, result: " + result);
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Shutdown page injected, result: " + result);
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "ShowShutdownPageAsync - END (Success)");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "ShowShutdownPageAsync - END (Success)");
             }
             catch (Exception ex)
             {

@@ -26,12 +26,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 if (!ctx.CurrentSession.AppConfig.DisableWhenOffline)
                 {
                     LogService.GetInstance()
-                        .Log(LogLevel.Information, BrowserRun.LogPrefix + "Service checking is disabled (DisableWhenOffline=false)");
+                        .Log(LogLevel.Info, BrowserRun.LogPrefix + "Service checking is disabled (DisableWhenOffline=false)");
                     return Task.FromResult(true);
                 }
 
                 LogService.GetInstance()
-                    .Log(LogLevel.Information, BrowserRun.LogPrefix + "Starting service checker in parallel...");
+                    .Log(LogLevel.Info, BrowserRun.LogPrefix + "Starting service checker in parallel...");
                 var checker = new BrowserServiceChecker(ctx.CurrentSession);
                 return checker.CheckServicesAsync(ctx.CancellationToken);
             }

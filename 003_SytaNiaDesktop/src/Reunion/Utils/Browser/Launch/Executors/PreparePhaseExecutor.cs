@@ -1,4 +1,3 @@
-using SytaNia.Desktop.Reunion.Utils.Browser.Background;
 using SytaNia.Desktop.Reunion.Utils.Browser.Configuration;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
 using SytaNia.Desktop.Reunion.Utils.Browser.Display;

@@ -1,4 +1,3 @@
-using SytaNia.Desktop.Reunion.Utils.Browser.CDP;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
 using SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences;
 using System;
@@ -22,14 +21,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         /// </summary>
         public async Task ExecuteEmergencyShutdownAsync()
         {
-            LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: Starting emergency shutdown");
+            LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: Starting emergency shutdown");
 
             try
             {
                 BrowserSession session = ctx.CurrentSession;
                 if (session == null)
                 {
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: No session to clean up");
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: No session to clean up");
                     return;
                 }
 
@@ -39,11 +38,11 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 ShutdownPhaseSequence sequence = new ShutdownPhaseSequence(session);
                 await sequence.ExecuteAsync(phaseExecutor);
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: Emergency shutdown complete");
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: Emergency shutdown complete");
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: Error during emergency shutdown: " + ex.Message);
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error, BrowserRun.LogPrefix + "ExecuteEmergencyShutdownAsync: Error during emergency shutdown: " + ex.Message);
             }
         }
 
@@ -51,7 +50,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         {
             try
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] Stopping exit monitor, dual monitor, and state monitor");
 
                 session.StopAllMonitors();
@@ -60,14 +59,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 // processes are closed in the next phases.
                 await Task.Delay(300);
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] All monitors stopped");
 
                 return PhaseResult.Successful();
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     BrowserRun.LogPrefix + "[Shutdown] Error stopping monitors: " + ex.Message);
                 // Every shutdown phase reports success even when it throws, so a failed step is
                 // only logged and never halts the sequence run by ExecutePhasesSequentiallyAsync.
@@ -79,7 +78,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         {
             try
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] Closing DevTools connections");
 
                 // Only windows that have a DevToolsConnection are added. With none, WhenAll is
@@ -108,14 +107,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                     await Task.WhenAll(closeTasks);
                 }
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] DevTools connections closed");
 
                 return PhaseResult.Successful();
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     BrowserRun.LogPrefix + "[Shutdown] Error closing DevTools connections: " + ex.Message);
                 return PhaseResult.Successful();
             }
@@ -125,7 +124,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         {
             try
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] Closing browser processes");
 
                 // The cleanup manager closes browsers before the direct process closes below,
@@ -167,19 +166,19 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
 
                     if (completedTask == timeoutTask)
                     {
-                        LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                             BrowserRun.LogPrefix + "[Shutdown] Browser processes did not close within 2 seconds - continuing");
                     }
                 }
 
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] Browser processes closed");
 
                 return PhaseResult.Successful();
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     BrowserRun.LogPrefix + "[Shutdown] Error closing browser processes: " + ex.Message);
                 return PhaseResult.Successful();
             }
@@ -189,7 +188,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         {
             try
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "[Shutdown] Cleaning temporary files: " + ctx.UserDataDir);
 
                 // A null or empty UserDataDir skips deletion and still counts as success.
@@ -205,12 +204,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
 
                     if (cleanupSuccess)
                     {
-                        LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             BrowserRun.LogPrefix + "[Shutdown] Temporary files cleaned successfully");
                     }
                     else
                     {
-                        LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                        LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                             BrowserRun.LogPrefix + "[Shutdown] Failed to fully clean temporary files");
                     }
                 }
@@ -219,7 +218,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                     BrowserRun.LogPrefix + "[Shutdown] Error cleaning temporary files: " + ex.Message);
                 return PhaseResult.Successful();
             }
@@ -242,7 +241,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 }
                 catch (Exception ex)
                 {
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error,
                         BrowserRun.LogPrefix + "Phase threw exception: " + ex.Message);
                     return PhaseResult.Failed("Phase exception: " + ex.Message);
                 }
@@ -250,7 +249,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 if (result == null || !result.Success)
                 {
                     string msg = result?.ErrorMessage ?? "Phase returned null or unsuccessful result";
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Warning,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Warning,
                         BrowserRun.LogPrefix + "Pipeline halted: " + msg);
                     // An unsuccessful result is passed back as is, so its own ErrorMessage is
                     // kept. Only a null result is replaced with a new failure.

@@ -2,13 +2,13 @@ using SytaNia.Desktop.Reunion.Utils.Browser.Configuration;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
 using SytaNia.Desktop.Reunion.Utils.Browser.Display;
 using Newtonsoft.Json.Linq;
-using PInvoke;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using MelriVik.Omni.Domain.DataModel.Base;
 using static SytaNia.Desktop.Reunion.Utils.Browser.Display.NativeMethods;
 
 namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
@@ -90,7 +90,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             var window = ctx.CurrentSession.MainWindow;
             if (window == null)
             {
-                LogService.GetInstance().Log(Log.LogLevel.Warn, $"{BrowserRun.LogPrefix}MainWindow is null, cannot capture handle");
+                LogService.GetInstance().Log(Log.LogLevel.Warning, $"{BrowserRun.LogPrefix}MainWindow is null, cannot capture handle");
                 return false;
             }
 
@@ -107,7 +107,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             var process = ctx.CurrentSession.MainProcess;
             if (process == null)
             {
-                LogService.GetInstance().Log(Log.LogLevel.Warn, $"{BrowserRun.LogPrefix}MainProcess is null, cannot capture handle");
+                LogService.GetInstance().Log(Log.LogLevel.Warning, $"{BrowserRun.LogPrefix}MainProcess is null, cannot capture handle");
                 return false;
             }
 
@@ -123,7 +123,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
 
             if (allWindows.Count == 0)
             {
-                LogService.GetInstance().Log(Log.LogLevel.Warn, $"{BrowserRun.LogPrefix}No visible windows found for process {process.ProcessId}");
+                LogService.GetInstance().Log(Log.LogLevel.Warning, $"{BrowserRun.LogPrefix}No visible windows found for process {process.ProcessId}");
                 return false;
             }
 
@@ -139,7 +139,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
             // that "no match" is detected here.
             if (mainWindow.Handle == IntPtr.Zero)
             {
-                LogService.GetInstance().Log(Log.LogLevel.Warn, $"{BrowserRun.LogPrefix}No valid main window handle found (all windows are DevTools?)");
+                LogService.GetInstance().Log(Log.LogLevel.Warning, $"{BrowserRun.LogPrefix}No valid main window handle found (all windows are DevTools?)");
                 return false;
             }
 
@@ -269,7 +269,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
 
                     if (isShadowMonitor)
                     {
-                        LogService.GetInstance().Log(Log.LogLevel.Warn,
+                        LogService.GetInstance().Log(Log.LogLevel.Warning,
                             $"{BrowserRun.LogPrefix}     Monitor {i} is DISCONNECTED/SHADOW - Windows still remembers this monitor!");
                     }
                 }
@@ -430,7 +430,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 }
                 catch (Exception ex)
                 {
-                    LogService.GetInstance().Log(Log.LogLevel.Warn, $"{BrowserRun.LogPrefix}Phase threw exception: {ex.Message}");
+                    LogService.GetInstance().Log(Log.LogLevel.Warning, $"{BrowserRun.LogPrefix}Phase threw exception: {ex.Message}");
                     return PhaseResult.Failed("Phase exception: " + ex.Message);
                 }
 

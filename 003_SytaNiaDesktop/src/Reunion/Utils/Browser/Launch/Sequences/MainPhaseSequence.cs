@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
-using SytaNia.Desktop.Reunion.Utils.Browser.Exceptions;
-using SytaNia.Desktop.Reunion.Utils.Browser.Log;
 
 namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
 {
@@ -29,7 +27,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
             // With DevTools disabled the navigation, auth, injection and bridge phases cannot run.
             if (phaseExecutor.GetSession()?.StartupConfig?.DisableDevTools ?? false)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix +
                     "DevTools disabled — skipping main phase (navigate, auth, inject, POS detection, bridge)");
                 // Returns success, so the steps that follow are not halted when the main phase is

@@ -2,8 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using SytaNia.Desktop.Reunion.Utils.Browser.Core;
-using SytaNia.Desktop.Reunion.Utils.Browser.Exceptions;
-using SytaNia.Desktop.Reunion.Utils.Browser.Log;
 
 namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
 {
@@ -47,7 +45,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
                 if (session.AppConfig?.DisableWhenOffline ?? false)
                 {
                     // Start service checking in parallel (not blocking)
-                    LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                    LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                         BrowserRun.LogPrefix + "Starting service checking in parallel (monitor phase)...");
                     // The task is stored on the session and not awaited here, so its errors are
                     // not caught by this method.
@@ -62,7 +60,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
             }
             catch (OperationCanceledException)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Information,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                     BrowserRun.LogPrefix + "Monitor cancelled by cancellation token");
                 // Returns Cancelled, unlike the sequential executor, so the startup-fail handler
                 // can treat it as a quiet cancel.
@@ -70,7 +68,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(Domain.DataModel.Base.Log.LogLevel.Error,
+                LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Error,
                     BrowserRun.LogPrefix + "Monitor failed: " + ex.Message);
                 return PhaseResult.Failed("Monitor failed: " + ex.Message);
             }

@@ -48,7 +48,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
             {
                 // This return reports success even when the first batch failed with CanContinue
                 // set. A continuable failure is not passed on when DevTools is disabled.
-                LogService.GetInstance().Log(LogLevel.DEBUG, BrowserRun.LogPrefix + "DevTools disabled — skipping CDP phases");
+                LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "DevTools disabled — skipping CDP phases");
                 return PhaseResult.Successful();
             }
 

@@ -15,7 +15,7 @@ public class ConfigToIconConverter : IValueConverter {
             return "\ue774";
         }
 
-        if (config.SettingsConfigType == SettingsConfigType.Process) {
+        if (config.SettingsConfigType == SettingsConfigType.ExternalApplication) {
             return "\ue756";
         }
 

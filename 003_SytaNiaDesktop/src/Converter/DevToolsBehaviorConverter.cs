@@ -18,7 +18,7 @@ public class DevToolsBehaviorConverter : IValueConverter {
 
     public object Convert(object value, Type targetType, object parameter, string language) {
         switch ((DevToolsBehaviorEnum)value) {
-            case DevToolsBehaviorEnum.DevToolsDisabled:
+            case DevToolsBehaviorEnum.Disabled:
                 return resourceLoader.GetString("SettingsPage_SettingsDevToolsDisabled");
             case DevToolsBehaviorEnum.Enabled:
                 return resourceLoader.GetString("SettingsPage_SettingsDevToolsEnabled");

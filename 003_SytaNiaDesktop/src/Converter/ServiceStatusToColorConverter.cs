@@ -7,7 +7,7 @@ using System;
 namespace SytaNia.Desktop.Converter;
 
 /// <summary>
-/// Maps service state to a status dot color: green for Online, red for Offline, orange for NA.
+/// Maps service state to a status dot color: green for Online, red for Offline, orange for Partial.
 /// </summary>
 public class ServiceStatusToColorConverter : IValueConverter {
     public object Convert(object value, Type targetType, object parameter, string language) {
@@ -20,7 +20,7 @@ public class ServiceStatusToColorConverter : IValueConverter {
             return new SolidColorBrush(Colors.Red);
         }
 
-        if (serviceStatus == SettingsConfigServiceStatus.NA) {
+        if (serviceStatus == SettingsConfigServiceStatus.Partial) {
             return new SolidColorBrush(Colors.Orange);
         }
 

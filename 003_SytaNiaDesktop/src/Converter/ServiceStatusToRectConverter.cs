@@ -6,7 +6,7 @@ using Windows.Foundation;
 namespace SytaNia.Desktop.Converter;
 
 /// <summary>
-/// Sets the status dot's clip: Online shows the full 12x12 dot, NA only the left half (6 wide).
+/// Sets the status dot's clip: Online shows the full 12x12 dot, Partial only the left half (6 wide).
 /// </summary>
 public class ServiceStatusToRectConverter : IValueConverter {
     public object Convert(object value, Type targetType, object parameter, string language) {
@@ -15,7 +15,7 @@ public class ServiceStatusToRectConverter : IValueConverter {
             return new Rect(0, 0, 12, 12);
         }
 
-        if (serviceStatus == SettingsConfigServiceStatus.NA) {
+        if (serviceStatus == SettingsConfigServiceStatus.Partial) {
             return new Rect(0, 0, 6, 12);
         }
 

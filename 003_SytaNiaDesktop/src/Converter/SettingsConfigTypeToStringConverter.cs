@@ -23,7 +23,7 @@ namespace SytaNia.Desktop.Converter
         {
             switch ((SettingsConfigType)value)
             {
-                case SettingsConfigType.Process:
+                case SettingsConfigType.ExternalApplication:
                     return resourceLoader.GetString("SettingsPage_ExternalApplicationTitle");
 
                 case SettingsConfigType.WebClient:

@@ -45,6 +45,7 @@ using KnownFolders = Windows.Storage.KnownFolders;
 using StorageFile = Windows.Storage.StorageFile;
 using StorageFolder = Windows.Storage.StorageFolder;
 using Package = Windows.ApplicationModel.Package;
+using AppInstance = Microsoft.Windows.AppLifecycle.AppInstance;
 using MelriVik.Omni.Domain.Services.Base.AppShell.Security;
 using System.Reflection;
 using Windows.Storage;
@@ -573,8 +574,8 @@ namespace SytaNia.Desktop.Reunion
                     Url = "https://pos.example/web/?shownavigation=0&showheader=0",
                     UserName = "DemoUser",
                     Password = "<password>",
-                    UrlType = SettingsConfigUrlType.OnPremises,
-                    SecurityStandard = SettingsConfigSecurityStandard.Basic,
+                    UrlType = SettingsConfigUrlType.Normal,
+                    SecurityStandard = SettingsConfigSecurityStandard.Https,
                     Company = "",
                     ComputerName = "pos.example",
                     Page = "99008880",
@@ -587,7 +588,7 @@ namespace SytaNia.Desktop.Reunion
                     Description = "LS Central Help",
                     HexColor = ((Color)Current.Resources["PrimaryAccentColor"]).ToString(),
                     Url = "https://help.example/docs/windows-10.htm",
-                    UrlType = SettingsConfigUrlType.OnPremises
+                    UrlType = SettingsConfigUrlType.Normal
                 });
             }
             else

@@ -20,8 +20,8 @@ namespace SytaNia.Desktop.Reunion.Pages
         {
             // Keeps the first set of connections so repeated checks do not add duplicates.
             if (ServiceConnections.Count > 0) return;
-            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.HardwareStation, settingsConfig.HardwareStationComputer, settingsConfig.HardwareStationPort));
-            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.ServiceTier, settingsConfig.ServiceTierComputer, settingsConfig.ServiceTierPort));
+            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.HardwareStation, settingsConfig.HardwareStationComputer, int.TryParse(settingsConfig.HardwareStationPort, out var HardwareStationPort) ? HardwareStationPort : 0));
+            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.ServiceTier, settingsConfig.ServiceTierComputer, int.TryParse(settingsConfig.ServiceTierPort, out var ServiceTierPort) ? ServiceTierPort : 0));
         }
 
         public static void Clear()

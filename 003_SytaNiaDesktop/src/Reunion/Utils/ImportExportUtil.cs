@@ -299,7 +299,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 FixedSizeGridRows = CrossSettings.Current.GetValueOrDefault("FixedSizeGridRowsKey", 1),
                 FixedSizeGridColumns = CrossSettings.Current.GetValueOrDefault("FixedSizeGridColumnsKey", 1),
                 ShowHardwareOverlay = CrossSettings.Current.GetValueOrDefault("ShowHardwareOverlayKey", false),
-                DevToolsBehavior = WebView2Utils.GetDevToolsBehavior(),
+                DevToolsBehavior = Utils.WebView2Utils.GetDevToolsBehavior(),
                 FontSize = CrossSettings.Current.GetValueOrDefault("FontSizeKey", 20),
                 HardwareOverlayToLog = CrossSettings.Current.GetValueOrDefault("HardwareOverlayToLogKey", false),
                 ConsoleLogToLog = CrossSettings.Current.GetValueOrDefault("ConsoleLogToLogKey", false),

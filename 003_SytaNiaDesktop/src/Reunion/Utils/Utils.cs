@@ -138,12 +138,12 @@ namespace SytaNia.Desktop.Reunion.Utils
 
             public static bool OpenDevToolsOnStartup()
             {
-                return GetDevToolsBehavior() == DevToolsBehaviorEnum.DevToolsOnPOSLoad;
+                return GetDevToolsBehavior() == DevToolsBehaviorEnum.OpenOnStart;
             }
 
             public static bool DevtoolsEnabled()
             {
-                return GetDevToolsBehavior() == DevToolsBehaviorEnum.AlwaysOn || GetDevToolsBehavior() == DevToolsBehaviorEnum.DevToolsOnPOSLoad;
+                return GetDevToolsBehavior() == DevToolsBehaviorEnum.Enabled || GetDevToolsBehavior() == DevToolsBehaviorEnum.OpenOnStart;
             }
 
             public static DevToolsBehaviorEnum GetDevToolsBehavior()
@@ -151,7 +151,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 var devToolsBehavior = CrossSettings.Current.GetValueOrDefault("DevToolsBehaviorKey", string.Empty);
                 if (Enum.TryParse(devToolsBehavior, out DevToolsBehaviorEnum behaviorEnum))
                     return behaviorEnum;
-                return DevToolsBehaviorEnum.AlwaysOff;
+                return DevToolsBehaviorEnum.Disabled;
             }            
         }
     }

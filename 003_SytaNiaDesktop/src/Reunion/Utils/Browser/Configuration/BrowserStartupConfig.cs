@@ -69,7 +69,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
             string webView2Args = conf.WebView2Arguments;
             BrowserType vBrowserType = conf.BrowserType;
 
-            if (string.IsNullOrEmpty(webView2Args) && vBrowserType == BrowserType.WebView2)
+            if (string.IsNullOrEmpty(webView2Args) && vBrowserType == BrowserType.Internal)
             {
                 var defaultConfig = Default();
                 defaultConfig.NeedsAuthentication = DetectAuthentication(conf);
@@ -162,7 +162,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
 
         public static BrowserType DetectBrowser(string args)
         {
-            return DetectBrowser(args, BrowserType.WebView2);
+            return DetectBrowser(args, BrowserType.Internal);
         }
 
 
@@ -187,7 +187,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
         /// </summary>
         public static string DetectBrowserPath(string args, BrowserType browserType)
         {
-            if (browserType == BrowserType.WebView2)
+            if (browserType == BrowserType.Internal)
                 return null;
 
             // Any type other than Edge is treated as Chrome here.

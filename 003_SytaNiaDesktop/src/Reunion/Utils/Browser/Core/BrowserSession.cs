@@ -130,6 +130,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 // Registered only after a successful start, so the exit handler is never attached
                 // to a process that failed to launch.
                 SetMainProcess(process);
+                State = SessionState.Starting;
                 return PhaseResult.Successful();
             }
             catch (Exception ex)
@@ -145,7 +146,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
         /// </summary>
         public async Task CloseAsync()
         {
-            if (State == SessionState.Initialized || State == SessionState.Closed)
+            if (State == SessionState.NotStarted || State == SessionState.Closed)
                 return;
 
             try
@@ -406,6 +407,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
         /// </summary>
         private void RaiseSessionClosedInternal()
         {
+            State = SessionState.Closed;
             SignalMonitorsStop();
 
             try

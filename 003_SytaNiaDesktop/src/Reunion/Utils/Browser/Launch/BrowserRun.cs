@@ -63,11 +63,11 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         /// </summary>
         public static bool CheckBrowserStartup(MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig conf)
         {
-            // Returns false only when no browser type is detected. If a run is already active it
+            // Returns false for configs that open in the internal web view. If a run is already active it
             // still returns true and only logs a warning, so callers still get true.
             var conf2 = conf.BrowserType;
 
-            if (SytaNia.Desktop.Reunion.Utils.Browser.Configuration.BrowserStartupConfig.DetectBrowser(conf.WebView2Arguments, conf2) == MelriVik.Omni.Domain.DataModel.Base.Setup.BrowserType.None)
+            if (SytaNia.Desktop.Reunion.Utils.Browser.Configuration.BrowserStartupConfig.DetectBrowser(conf.WebView2Arguments, conf2) == MelriVik.Omni.Domain.DataModel.Base.Setup.BrowserType.Internal)
             {
                 return false;
             }

@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using MelriVik.Omni.Domain.DataModel.Base;
+using Log = MelriVik.Omni.Domain.DataModel.Base.Log;
 using static SytaNia.Desktop.Reunion.Utils.Browser.Display.NativeMethods;
 
 namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors

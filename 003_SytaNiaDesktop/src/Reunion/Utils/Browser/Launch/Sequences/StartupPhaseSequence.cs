@@ -31,13 +31,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
 
             // The window sequence runs as one nested phase. Its three sub-steps report a single
             // combined result here, after the window handle has been captured.
-            var result = await phaseExecutor.ExecutePhasesSequentiallyAsync(
+            var result = await phaseExecutor.ExecutePhasesSequentiallyAsync(new Func<Task<PhaseResult>>[] {
                 async () => await prepareExecutor.PrepareAsync(),
                 async () => await sessionExecutor.CreateSessionAsync(),
                 async () => await sessionExecutor.StartAsync(),
                 async () => await windowExecutor.CaptureWindowHandleAsync(),
                 async () => await new WindowPhaseSequence(windowExecutor).ExecuteAsync()
-            );
+            });
 
             // If a critical phase failed, stop — no point proceeding to CDP.
             if (!result.Success && !result.CanContinue)
@@ -54,10 +54,10 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
 
             // This point is reached when the first batch succeeded or failed with CanContinue. A
             // null session or config also gets here and runs the CDP phases.
-            return await phaseExecutor.ExecutePhasesSequentiallyAsync(
+            return await phaseExecutor.ExecutePhasesSequentiallyAsync(new Func<Task<PhaseResult>>[] {
                 async () => await devToolsExecutor.GetDevtoolsConnectionAsync(),
                 async () => await devToolsExecutor.EnableBrowserMessagingAsync()
-            );
+            });
         }
     }
 }

@@ -23,4 +23,13 @@ namespace SytaNia.Desktop.Reunion
         public bool IsOnline { get; set; }
         public int Type { get; set; }
     }
+
+    /// <summary>
+    /// The service a tool request or result is about; sent as its number in Type.
+    /// </summary>
+    public enum AppShellToolServiceRequestType
+    {
+        HardwareStation,
+        ServiceTier
+    }
 }

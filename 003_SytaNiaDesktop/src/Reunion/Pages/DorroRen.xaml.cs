@@ -326,9 +326,9 @@ public sealed partial class DorroRen : Page
             authDialog = null;
         }
 
-        // When DisableWhenOffline is set, a Red status blocks every config type. Orange and Wait
-        // still launch, and only a browser entry with a backup is offered the backup.
-        if (settingsConfig.DisableWhenOffline && (settingsConfig.ServiceStatus == SettingsConfigServiceStatus.Red))
+        // When DisableWhenOffline is set, an Offline status blocks every config type. Partial
+        // still launches, and only a web client with a backup is offered the backup.
+        if (settingsConfig.DisableWhenOffline && (settingsConfig.ServiceStatus == SettingsConfigServiceStatus.Offline))
         {
             var messageDialog = new MessageDialog(resourceLoader.GetString("DorroRen_ConfigIsOffline"));
             ((App)Application.Current).MainWindow.InitializeWithWindow(messageDialog);
@@ -340,12 +340,11 @@ public sealed partial class DorroRen : Page
 
             await messageDialog.ShowAsync();
         }
-        else if (settingsConfig.SettingsConfigType == SettingsConfigType.Browser)
+        else if (settingsConfig.SettingsConfigType == SettingsConfigType.WebClient)
         {
             // The backup is offered only when BackupId is set. Choosing the run-anyway option
             // falls through to the normal launch below.
-            if ((settingsConfig.ServiceStatus == SettingsConfigServiceStatus.Orange ||
-                 settingsConfig.ServiceStatus == SettingsConfigServiceStatus.Wait)
+            if (settingsConfig.ServiceStatus == SettingsConfigServiceStatus.Partial
                 && !string.IsNullOrEmpty(settingsConfig.BackupId))
             {
                 var messageDialog = new MessageDialog(String.Format(resourceLoader.GetString("DorroRen_ConfigOffline"), settingsConfig.Description));
@@ -408,11 +407,11 @@ public sealed partial class DorroRen : Page
                 }
             }
         }
-        else if (settingsConfig.SettingsConfigType == SettingsConfigType.External)
+        else if (settingsConfig.SettingsConfigType == SettingsConfigType.ExternalApplication)
         {
             ((MineRaViewModel)DataContext).RunExternalApplication(settingsConfig);
         }
-        else if (settingsConfig.SettingsConfigType == SettingsConfigType.Registry)
+        else if (settingsConfig.SettingsConfigType == SettingsConfigType.Folder)
         {
             ((MineRaViewModel)DataContext).SelectFolder(settingsConfig);
         }

@@ -79,31 +79,31 @@ namespace SytaNia.Desktop.Reunion.Pages
                 {
                     new SettingsConfig()
                     {
-                        SettingsConfigType = SettingsConfigType.Store,
+                        SettingsConfigType = SettingsConfigType.WebClient,
                         Description = "Pos 1",
                         HexColor = "#0000ff",
-                        ServiceStatus = SettingsConfigServiceStatus.ALL,
+                        ServiceStatus = SettingsConfigServiceStatus.Online,
                     },
                     new SettingsConfig()
                     {
                         SettingsConfigType = SettingsConfigType.Folder,
                         Description = "Folder 1",
                         HexColor = "#00ff00",
-                        ServiceStatus = SettingsConfigServiceStatus.Critical,
+                        ServiceStatus = SettingsConfigServiceStatus.Offline,
                     },
                     new SettingsConfig()
                     {
-                        SettingsConfigType = SettingsConfigType.Application,
+                        SettingsConfigType = SettingsConfigType.ExternalApplication,
                         Description = "App 1",
                         HexColor = "#ff0000",
-                        ServiceStatus = SettingsConfigServiceStatus.SOME,
+                        ServiceStatus = SettingsConfigServiceStatus.Partial,
                     },
                     new SettingsConfig()
                     {
-                        SettingsConfigType = SettingsConfigType.Store,
+                        SettingsConfigType = SettingsConfigType.WebClient,
                         Description = "Pos 2",
                         HexColor = "#00ffff",
-                        ServiceStatus = SettingsConfigServiceStatus.NONE,
+                        ServiceStatus = SettingsConfigServiceStatus.None,
                     },
                 };
 
@@ -319,7 +319,7 @@ namespace SytaNia.Desktop.Reunion.Pages
                         Id = config.Id,
                         ServiceName = config.HardwareStationServiceName.Replace("$", "`$"),
                         ComputerName = config.HardwareStationComputer,
-                        Type = AppShellToolServiceRequestType.HardwareStation,
+                        Type = (int)AppShellToolServiceRequestType.HardwareStation,
                         Username = config.HardwareStationUsername,
                         Password = config.HardwareStationPassword
                     });
@@ -332,7 +332,7 @@ namespace SytaNia.Desktop.Reunion.Pages
                         Id = config.Id,
                         ServiceName = config.ServiceTierServiceName.Replace("$", "`$"),
                         ComputerName = config.ServiceTierComputer,
-                        Type = AppShellToolServiceRequestType.ServiceTier,
+                        Type = (int)AppShellToolServiceRequestType.ServiceTier,
                         Username = config.ServiceTierUsername,
                         Password = config.ServiceTierPassword
                     });
@@ -388,17 +388,17 @@ namespace SytaNia.Desktop.Reunion.Pages
                 {
                     // A config with no matching result keeps its old ServiceStatusMessage. Only
                     // the status is reset here.
-                    config.ServiceStatus = SettingsConfigServiceStatus.NONE;
+                    config.ServiceStatus = SettingsConfigServiceStatus.None;
                     continue;
                 }
                 if (results.All(x => x.IsOnline))
                 {
-                    config.ServiceStatus = SettingsConfigServiceStatus.ALL;
+                    config.ServiceStatus = SettingsConfigServiceStatus.Online;
                     config.ServiceStatusMessage = loader.GetString("SettingsPage_ServiceConnected");
                 }
                 else if (results.All(x => !x.IsOnline) && results.Count() == 2)
                 {
-                    config.ServiceStatus = SettingsConfigServiceStatus.Critical;
+                    config.ServiceStatus = SettingsConfigServiceStatus.Offline;
                     config.ServiceStatusMessage = loader.GetString("SettingsPage_HardwareServiceNotConnected") + Environment.NewLine +
                         loader.GetString("SettingsPage_ServiceTierNotConnected");
                 }
@@ -410,22 +410,22 @@ namespace SytaNia.Desktop.Reunion.Pages
                     if (results.Count() == 1)
                     {
                         // Means either there is only a Hardware Station or Service Tier
-                        config.ServiceStatus = SettingsConfigServiceStatus.Critical;
+                        config.ServiceStatus = SettingsConfigServiceStatus.Offline;
                     }
                     else
                     {
                         // Means one of both is missing
-                        config.ServiceStatus = SettingsConfigServiceStatus.SOME;
+                        config.ServiceStatus = SettingsConfigServiceStatus.Partial;
                     }
                     // This can't throw. Reaching this branch means at least one result is offline,
                     // because an all-online set was handled above. With both services offline,
                     // only the first one's message is shown.
                     var failed = results.First(x => !x.IsOnline);
-                    if (failed.Type == AppShellToolServiceRequestType.HardwareStation)
+                    if (failed.Type == (int)AppShellToolServiceRequestType.HardwareStation)
                     {
                         config.ServiceStatusMessage = loader.GetString("SettingsPage_HardwareServiceNotConnected");
                     }
-                    else if (failed.Type == AppShellToolServiceRequestType.ServiceTier)
+                    else if (failed.Type == (int)AppShellToolServiceRequestType.ServiceTier)
                     {
                         config.ServiceStatusMessage = loader.GetString("SettingsPage_ServiceTierNotConnected");
                     }
@@ -537,19 +537,19 @@ namespace SytaNia.Desktop.Reunion.Pages
 
                 if (!hasServiceCheck)
                 {
-                    config.ServiceStatus = SettingsConfigServiceStatus.NONE;
+                    config.ServiceStatus = SettingsConfigServiceStatus.None;
                 }
                 else if (hardwareStationOnline && serviceTierOnline)
                 {
-                    config.ServiceStatus = SettingsConfigServiceStatus.ALL;
+                    config.ServiceStatus = SettingsConfigServiceStatus.Online;
                 }
                 else if (hardwareStationOnline || serviceTierOnline)
                 {
-                    config.ServiceStatus = SettingsConfigServiceStatus.SOME;
+                    config.ServiceStatus = SettingsConfigServiceStatus.Partial;
                 }
                 else
                 {
-                    config.ServiceStatus = SettingsConfigServiceStatus.Critical;
+                    config.ServiceStatus = SettingsConfigServiceStatus.Offline;
                 }
             }
         }

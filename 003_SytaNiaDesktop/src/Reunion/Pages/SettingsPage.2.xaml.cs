@@ -192,12 +192,12 @@ namespace SytaNia.Desktop.Reunion.Pages
 		}
 
 		/// <summary>
-		/// Only LSN configs are checked. All other types, or no selection at all, clear the error.
+		/// Only web client configs are checked. All other types, or no selection at all, clear the error.
 		/// Several errors are joined with ", ".
 		/// </summary>
 		public void ValidateSettingsUrl()
 		{
-			if (selectedConfig == null || selectedConfig.SettingsConfigType != SettingsConfigType.LSN)
+			if (selectedConfig == null || selectedConfig.SettingsConfigType != SettingsConfigType.WebClient)
 			{
 				UrlInvalid = false;
 				UrlError = string.Empty;
@@ -408,30 +408,30 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 		public List<SettingsConfigSecurityStandard> SecurityStandards { get; } = new List<SettingsConfigSecurityStandard>
 		{
-			SettingsConfigSecurityStandard.Type1,
-			SettingsConfigSecurityStandard.Type2
+			SettingsConfigSecurityStandard.Http,
+			SettingsConfigSecurityStandard.Https
 		};
 		
 		public List<SettingsConfigType> ConfigTypes { get; } = new List<SettingsConfigType>
 		{
-			SettingsConfigType.LSN,
-			SettingsConfigType.Evo,
-			SettingsConfigType.Classic,
-			SettingsConfigType.Native
+			SettingsConfigType.WebClient,
+			SettingsConfigType.ExternalApplication,
+			SettingsConfigType.Folder,
+			SettingsConfigType.PowerShell
 		};
 
 		public List<DevToolsBehaviorEnum> DevToolsBehaviors { get; } = new List<DevToolsBehaviorEnum>
 		{
-			DevToolsBehaviorEnum.AppSettings,
-			DevToolsBehaviorEnum.ForceActive,
-			DevToolsBehaviorEnum.DeactivateBeforeLoadingNewURL,
+			DevToolsBehaviorEnum.Disabled,
+			DevToolsBehaviorEnum.Enabled,
+			DevToolsBehaviorEnum.OpenOnStart,
 		};
 
 		public List<BrowserType> BrowserTypes { get; } = new List<BrowserType>
 		{
-			BrowserType.Default,
-			BrowserType.SelfHost,
-			BrowserType.System
+			BrowserType.Internal,
+			BrowserType.Chrome,
+			BrowserType.Edge
 		};
 
 		#endregion
@@ -443,7 +443,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 			{
 				SelectedConfig = new SettingsConfig
 				{
-					SettingsConfigType = SettingsConfigType.Classic
+					SettingsConfigType = SettingsConfigType.Folder
 				};
 			}
 
@@ -543,10 +543,10 @@ namespace SytaNia.Desktop.Reunion.Pages
 				SettingsConfig.EmptyConfig
 			};
 
-			// Only Classic configs can act as folders, and a config can never be its own folder.
+			// Only folder configs can act as folders, and a config can never be its own folder.
 			folders.AddRange(Configs
 				.Where(x =>
-					x.SettingsConfigType == SettingsConfigType.Classic &&
+					x.SettingsConfigType == SettingsConfigType.Folder &&
 					x.Id != selectedConfig.Id));
 			
 			FolderConfigs = new ObservableCollection<SettingsConfig>(folders);
@@ -560,7 +560,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 				SelectedFolder = FolderConfigs.FirstOrDefault(x => x.Id == selectedConfig.FolderId);
 			}
 			
-			// The EmptyConfig placed first stands for "no backup". Only LSN configs, other than
+			// The EmptyConfig placed first stands for "no backup". Only web client configs, other than
 			// the selected one, are offered as backups.
 			var backups = new List<SettingsConfig>
 			{
@@ -569,7 +569,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 			backups.AddRange(Configs
 				.Where(x =>
-					x.SettingsConfigType == SettingsConfigType.LSN &&
+					x.SettingsConfigType == SettingsConfigType.WebClient &&
 					x.Id != selectedConfig.Id));
 
 			BackupConfigs = new ObservableCollection<SettingsConfig>(backups);

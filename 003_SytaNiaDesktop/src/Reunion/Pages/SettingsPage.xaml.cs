@@ -309,7 +309,7 @@ public sealed partial class SettingsPage
         SettingsConfig? selectedConfig = ((SettingsViewModel)DataContext).SelectedConfig;
         // The pattern also fails for a null selection, which therefore shows the normal settings
         // tabs.
-        if (selectedConfig is {SettingsConfigType: SettingsConfigType.ConfigurationSetting})
+        if (selectedConfig is {SettingsConfigType: SettingsConfigType.RemoteConfiguration})
         {
             ConfigSettings.Visibility = Visibility.Collapsed;
             RemoteConfiguration.Visibility = Visibility.Visible;

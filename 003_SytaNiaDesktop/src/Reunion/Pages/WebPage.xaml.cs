@@ -100,9 +100,9 @@ public sealed partial class WebPage : Page
     {
         ((WebViewModel)DataContext).IsLoading = true;
         WebDetectionUtil = new WebDetectionUtil(
-            executeScriptAsyncSafe: ExecuteScriptAsyncSafe,
-            detectionCallback: ProgressiveStartPageDetection,
-            logStartupCallback: LogStartup
+            executeScript: ExecuteScriptAsyncSafe,
+            updateState: ProgressiveStartPageDetection,
+            logAction: LogStartup
         );
     }
 
@@ -785,7 +785,7 @@ public sealed partial class WebPage : Page
         if (Config.ManualAuthentication)
         {
             authenticationFailed = await WebDetectionUtil.WaitForDomElement(
-                "ms-nav-auth-credentialtable-textboxholder", true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML");
+                "ms-nav-auth-credentialtable-textboxholder", true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML");
         }
 
         if (authenticationFailed)
@@ -811,9 +811,9 @@ public sealed partial class WebPage : Page
         var usernameInputId = "i0116";
         var passwordInputId = "i0118";
 
-        await WebDetectionUtil.WaitForDomElement(nextButtonId, true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML");
+        await WebDetectionUtil.WaitForDomElement(nextButtonId, true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML");
 
-        if (await WebDetectionUtil.WaitForDomElement(usernameInputId, true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML"))
+        if (await WebDetectionUtil.WaitForDomElement(usernameInputId, true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML"))
         {
             Webview.Focus(FocusState.Programmatic);
 
@@ -824,27 +824,27 @@ public sealed partial class WebPage : Page
             await WebDetectionUtil.ClickElement(nextButtonId);
 
             // Wait until username prompt disappear
-            if (!await WebDetectionUtil.WaitForDomElement(usernameInputId, false, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML"))
+            if (!await WebDetectionUtil.WaitForDomElement(usernameInputId, false, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML"))
             {
                 LogStartup("UserName Input did not disappear, but continuing");
                 PosReady(false);
             }
 
             // Wait Continue button
-            await WebDetectionUtil.WaitForDomElement(nextButtonId, true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML");
+            await WebDetectionUtil.WaitForDomElement(nextButtonId, true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML");
 
             // Wait password prompt to appear
-            await WebDetectionUtil.WaitForDomElement(passwordInputId, true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML");
+            await WebDetectionUtil.WaitForDomElement(passwordInputId, true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML");
             await WebDetectionUtil.SetHtmlValue(passwordInputId, password, true);
 
             // Wait Continue button
-            await WebDetectionUtil.WaitForDomElement(nextButtonId, true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML");
+            await WebDetectionUtil.WaitForDomElement(nextButtonId, true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML");
 
             // Click continue
             await WebDetectionUtil.ClickElement(nextButtonId);
 
             // Wait until password prompt disappear
-            if (!await WebDetectionUtil.WaitForDomElement(passwordInputId, false, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML"))
+            if (!await WebDetectionUtil.WaitForDomElement(passwordInputId, false, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML"))
             {
                 LogStartup("Password Input did not disappear, but continuing");
                 if (Config.ManualAuthentication)
@@ -859,7 +859,7 @@ public sealed partial class WebPage : Page
             }
 
             // Click No - Don't stay signed in
-            await WebDetectionUtil.WaitForDomElement(nextButtonId, true, jsCode: "window.document.getElementsByTagName('html')[0].innerHTML");
+            await WebDetectionUtil.WaitForDomElement(nextButtonId, true, htmlToGet: "window.document.getElementsByTagName('html')[0].innerHTML");
             await WebDetectionUtil.ClickElement(nextButtonId);
 
         }
@@ -1162,7 +1162,7 @@ public sealed partial class WebPage : Page
         if (dualDisplayWindows.Count == 0)
             return;
 
-        foreach (var key in dualDisplayWindows.Keys)
+        foreach (var key in dualDisplayWindows.Keys.ToList())
         {
             var window = dualDisplayWindows[key];
             dualDisplayWindows.Remove(key);
@@ -1335,9 +1335,9 @@ public sealed partial class WebPage : Page
         WaitForMinimumSplashTime();
 
         WebDetectionUtil = new WebDetectionUtil(
-            executeScriptAsyncSafe: ExecuteScriptAsyncSafe,
-            detectionCallback: ProgressiveStartPageDetection,
-            logStartupCallback: LogStartup
+            executeScript: ExecuteScriptAsyncSafe,
+            updateState: ProgressiveStartPageDetection,
+            logAction: LogStartup
         );
     }
 

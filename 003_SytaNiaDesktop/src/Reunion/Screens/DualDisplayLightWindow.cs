@@ -31,25 +31,7 @@ namespace SytaNia.Desktop.Reunion.Screens
             {
                 watcher.Stop();
                 AppWindow appWindow = this.GetAppWindow();
-                DisplayArea displayArea = null;
-
-                var mainWindowAppWindow = (Microsoft.UI.Xaml.Application.Current as App).MainWindow.GetAppWindow();
-                DisplayArea mainWindowDisplayArea = DisplayArea.GetFromWindowId(mainWindowAppWindow.Id, DisplayAreaFallback.Primary);
-                // Candidate monitors exclude the one holding the main window and are sorted by
-                // work-area width, so display number 1 is the narrowest other monitor. With widths
-                // 1024 and 1920, number 2 picks the 1920 one.
-                var dualMonitors = displayAreas.Where(x => x.DisplayId != mainWindowDisplayArea.DisplayId).OrderBy(x => x.WorkArea.Width).ToList();
-                // A number past the end falls back to the narrowest monitor; with no second
-                // monitor the list is empty and the window stays where it is. A number of zero or
-                // less is not guarded here.
-                if (displayNumber > dualMonitors.Count())
-                {
-                    displayArea = dualMonitors.FirstOrDefault();
-                }
-                else
-                {
-                    displayArea = dualMonitors[displayNumber - 1];
-                }
+                DisplayArea displayArea = SelectDualDisplay(displayAreas, displayNumber);
 
                 if (displayArea != null)
                 {
@@ -93,6 +75,33 @@ namespace SytaNia.Desktop.Reunion.Screens
             AppWindow window = this.GetAppWindow();
             window.Title = pageTitle;
             window.SetIcon("Assets/logo.ico");
+        }
+
+        /// <summary>
+        /// The display for a dual display window: the <paramref name="displayNumber"/>-th of the
+        /// displays other than the main window's.
+        /// </summary>
+        internal static DisplayArea SelectDualDisplay(List<DisplayArea> displayAreas, int displayNumber)
+        {
+            DisplayArea displayArea = null;
+
+            var mainWindowAppWindow = (Microsoft.UI.Xaml.Application.Current as App).MainWindow.GetAppWindow();
+            DisplayArea mainWindowDisplayArea = DisplayArea.GetFromWindowId(mainWindowAppWindow.Id, DisplayAreaFallback.Primary);
+            // Candidate monitors exclude the one holding the main window and are sorted by
+            // work-area width, so display number 1 is the narrowest other monitor. With widths
+            // 1024 and 1920, number 2 picks the 1920 one.
+            var dualMonitors = displayAreas.Where(x => x.DisplayId != mainWindowDisplayArea.DisplayId).OrderBy(x => x.WorkArea.Width).ToList();
+            // A number out of range (past the end, or zero and below) falls back to the narrowest
+            // monitor; with no second monitor the list is empty and the window stays where it is.
+            if (displayNumber < 1 || displayNumber > dualMonitors.Count())
+            {
+                displayArea = dualMonitors.FirstOrDefault();
+            }
+            else
+            {
+                displayArea = dualMonitors[displayNumber - 1];
+            }
+            return displayArea;
         }
 
         public async void ConfigureWebView2Settings()

@@ -13,8 +13,8 @@ namespace SytaNia.Desktop.Reunion.Utils
 {
     class SecurityService : ISecurityService
     {
-        string AES_Key = "AES_KEY_PLACEHOLDER";
-        string AES_IV = "AES_IV_PLACEHOLDER";
+        string AES_Key = "yG+Ib5RJXU8g05cWk0eghErMMvCh22kPfcw7/W7uYcw=";
+        string AES_IV = "BjeS/I1OqiTaWtFSokjT4g==";
         IBuffer m_iv;
 
         CryptographicKey m_key;

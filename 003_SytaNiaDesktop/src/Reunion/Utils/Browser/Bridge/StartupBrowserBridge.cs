@@ -43,9 +43,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
                 ";
 
                 var result = await startupBrowserWindow.ExecuteScriptAsync(script);
-                // The result is compared with the text "true", so any other returned value counts
-                // as failure.
-                return result == "true";
+                return string.Equals(result, "true", StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception ex)
             {
@@ -82,7 +80,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
                 ";
 
                 var result = await startupBrowserWindow.ExecuteScriptAsync(script);
-                return result == "true";
+                return string.Equals(result, "true", StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception ex)
             {
@@ -118,7 +116,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Bridge
 }})();";
 
                 var result = await startupBrowserWindow.ExecuteScriptAsync(script);
-                return result == "true";
+                return string.Equals(result, "true", StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception ex)
             {

@@ -138,14 +138,16 @@ public static class BrowserCommandLineFlags
     public const string DisablePosDetection = "--melrivik-disable-pos-detection";
 
     /// <summary>
-    /// Checks if a command-line flag exists in the arguments string.
+    /// Checks if a command-line flag exists in the arguments string, as a whole argument or with
+    /// a value (--flag=value): "--melrivik-window-restore" does not match "--melrivik-window-restore-focus".
     /// </summary>
     /// <param name="args">Full command-line arguments string.</param>
     /// <param name="flag">Flag to search for.</param>
     /// <returns>True if the flag exists.</returns>
     public static bool Contains(string args, string flag)
     {
-        return args?.Contains(flag) ?? false;
+        var withValue = flag.EndsWith('=') ? flag : flag + "=";
+        return args?.Split(' ', StringSplitOptions.RemoveEmptyEntries).Any(a => a == flag || a.StartsWith(withValue)) ?? false;
     }
 
     /// <summary>

@@ -52,6 +52,7 @@ public sealed class DevToolsConnection : IDisposable
     private CancellationTokenSource? receiveCts;
     private Task? receiveTask;
     private bool disposed;
+    private bool consoleSubscribed;
     private readonly object disposeLock = new();
 
     /// <summary>
@@ -238,7 +239,11 @@ public sealed class DevToolsConnection : IDisposable
             var command = new { method = "Runtime.enable", @params = new { } };
             await SendCommandAsync(command);
 
-            // Subscribe to console messages
+            // Subscribe to console messages, once: a later call (context reset, main phase)
+            // only enables the domain again, so each page message is raised once.
+            if (consoleSubscribed)
+                return true;
+            consoleSubscribed = true;
             Subscribe("Runtime.consoleAPICalled", (json) =>
             {
                 try

@@ -68,7 +68,7 @@ public class SessionPhaseExecutor
         finally
         {
             // Notify that the session has closed
-            ctx.Callbacks.OnSessionClose?.Invoke(ctx.CurrentSession, ctx.UserDataDir);
+            ctx.Callbacks.InvokeClose(ctx.CurrentSession, ctx.UserDataDir);
         }
     }
 
@@ -79,7 +79,7 @@ public class SessionPhaseExecutor
     {
         // No shutdown pipeline runs here, since the browser process is already gone.
         LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}OnSessionClosed: Process terminated - cleanup only", LogType.Technical, "");
-        ctx.Callbacks.OnSessionClose?.Invoke(ctx.CurrentSession, ctx.UserDataDir);
+        ctx.Callbacks.InvokeClose(ctx.CurrentSession, ctx.UserDataDir);
     }
 
     /// <summary>

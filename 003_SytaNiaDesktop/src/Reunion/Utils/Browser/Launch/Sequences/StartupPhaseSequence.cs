@@ -56,6 +56,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Sequences
             // null session or config also gets here and runs the CDP phases.
             return await phaseExecutor.ExecutePhasesSequentiallyAsync(new Func<Task<PhaseResult>>[] {
                 async () => await devToolsExecutor.GetDevtoolsConnectionAsync(),
+                async () => await devToolsExecutor.InitializeStartupBridgeAsync(),
                 async () => await devToolsExecutor.EnableBrowserMessagingAsync()
             });
         }

@@ -25,15 +25,17 @@ internal class ColorTypeToHexConverter : IValueConverter {
     }
 
     /// <summary>
-    /// Expects a leading '#' and reads six hex digits after it; any alpha in the string is ignored
-    /// and the result is always opaque. "#FF8000" gives R=255, G=128, B=0.
+    /// Expects a leading '#' and reads the last six hex digits, so "#RRGGBB" and the "#AARRGGBB"
+    /// that Color.ToString() writes both work; any alpha is ignored and the result is always
+    /// opaque. "#FF8000" and "#FFFF8000" give R=255, G=128, B=0.
     /// </summary>
     public static Color GetColorFromHex(string hexaColor) {
+        var rgb = hexaColor.Length - 6;
         return Color.FromArgb(
             255,
-            System.Convert.ToByte(hexaColor.Substring(1, 2), 16),
-            System.Convert.ToByte(hexaColor.Substring(3, 2), 16),
-            System.Convert.ToByte(hexaColor.Substring(5, 2), 16)
+            System.Convert.ToByte(hexaColor.Substring(rgb, 2), 16),
+            System.Convert.ToByte(hexaColor.Substring(rgb + 2, 2), 16),
+            System.Convert.ToByte(hexaColor.Substring(rgb + 4, 2), 16)
         );
     }
 

@@ -640,7 +640,10 @@ namespace SytaNia.Desktop.Reunion
             List<SettingsConfig> settings = await settingsService.GetAllAsync();
 
             if (settings == null || settings.Count == 0)
+            {
                 await DatabaseDataSetup(settingsService);
+                settings = await settingsService.GetAllAsync();
+            }
 
             AppSettings appSettings = ImportExportUtil.GetInstance().LoadAppSettings();
             ServiceProvider.GetService<ITelemetryService>()?.Initialize(new MelriVik.Omni.Domain.DataModel.Base.Telemetry.TelemetrySettings { InternalConnectionString = MelriVikAppInsightsConnectionString, Enabled = appSettings.AppInsightsEnabled, ConnectionString = appSettings.AppInsightsConnectionString, SendUsage = appSettings.AppInsightsSendUsage, SendExceptions = appSettings.AppInsightsSendExceptions }, MelriVik.Omni.Domain.DataModel.Base.Telemetry.TelemetryApplication.LsCentralAppShell);

@@ -290,6 +290,7 @@ public sealed partial class DorroRen : Page
     private async void ConfigClicked(SettingsConfig settingsConfig)
     {
         AuthDialog authDialog;
+        ((MineRaViewModel)DataContext).ConfigClicked(settingsConfig);
 
         // The launch event is recorded before the sign-in prompt and the offline check, so it is
         // also counted when the user cancels or the entry is blocked.

@@ -136,7 +136,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 		public string SelectedConfigUrl
 		{
-			get => SelectedConfig.Url;
+			get => SelectedConfig?.Url;
 			set
 			{
 				if (SelectedConfig != null)
@@ -401,7 +401,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 				}
 				catch (Exception e)
 				{
-					return string.Format(resourceLoader.GetString("SettingsPage_WebViewRuntimeNotFound"), "WebView2RuntimeLocationKey");
+					return string.Format(resourceLoader.GetString("SettingsPage_WebViewRuntimeNotFound"), AppSettings?.WebView2RuntimeLocation);
 				}
 			}
 		}

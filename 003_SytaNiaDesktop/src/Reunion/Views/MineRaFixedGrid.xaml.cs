@@ -32,14 +32,14 @@ namespace SytaNia.Desktop.Reunion.Views
 
         public ObservableCollection<MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig> Items
         {
-            get => (ObservableCollection<MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig>)this.GetValue(this.ItemsProperty);
-            set => this.SetValue(this.ItemsProperty, value);
+            get => (ObservableCollection<MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig>)this.GetValue(ItemsProperty);
+            set => this.SetValue(ItemsProperty, value);
         }
 
         /// <summary>
         /// ItemDependencyProperty
         /// </summary>
-        public DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(ObservableCollection<MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig>), typeof(MineRaFixedGrid),
+        public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(ObservableCollection<MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig>), typeof(MineRaFixedGrid),
             new PropertyMetadata(null, OnLabelChanged));
 
         /// <summary>

@@ -68,7 +68,11 @@ namespace SytaNia.Desktop.Reunion.Views
         public MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig SettingsConfig
         {
             get => settingsConfig;
-            set => settingsConfig = value;
+            set
+            {
+                settingsConfig = value;
+                NotifyPropertyChanged();
+            }
         }
 
         /// <summary>

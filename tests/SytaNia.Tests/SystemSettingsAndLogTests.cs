@@ -38,7 +38,7 @@ public class SystemSettingsAndLogTests
         }
         Assert.Equal(fallback, service.GetDateTime("text", fallback));
         service.SaveDateTime("text", saved);
-        var errors = logs.Get(LogLevel.Error, LogType.Other);
+        var errors = logs.Get(LogLevel.Error, LogType.App);
         Assert.Equal(2, errors.Count);
         Assert.Contains(nameof(MelriVik.Omni.Domain.DataModel.Base.StatusCode.ErrorSavingSystemSetting), errors[0].Message);
     }
@@ -48,21 +48,21 @@ public class SystemSettingsAndLogTests
     {
         TestDatabase.Create();
         var logs = new LogRepository();
-        logs.Save(new Log { LogLevel = LogLevel.Error, LogType = LogType.File, Message = "disk", Stacktrace = "at x" });
-        logs.Save(new Log { LogLevel = LogLevel.Info, LogType = LogType.File, Message = "started" });
+        logs.Save(new Log { LogLevel = LogLevel.Error, LogType = LogType.App, Message = "disk", Stacktrace = "at x" });
+        logs.Save(new Log { LogLevel = LogLevel.Info, LogType = LogType.App, Message = "started" });
         logs.Save(new Log { LogLevel = LogLevel.Error, LogType = LogType.Console, Message = "script" });
 
-        var fileErrors = logs.Get(LogLevel.Error, LogType.File);
+        var fileErrors = logs.Get(LogLevel.Error, LogType.App);
         Assert.Equal("disk", Assert.Single(fileErrors).Message);
         Assert.Equal("at x", fileErrors[0].Stacktrace);
         Assert.True(fileErrors[0].TimeStamp > DateTime.Now.AddMinutes(-5));
-        Assert.Equal(2, logs.Get(LogLevel.All, LogType.File).Count);
+        Assert.Equal(2, logs.Get(LogLevel.All, LogType.App).Count);
         Assert.Equal(2, logs.Get(LogLevel.Error, LogType.All).Count);
         Assert.Equal(3, logs.GetAll().Count);
 
         using (var connection = new Connection())
         using (var old = connection.CreateCommand(
-            "insert into LOGTABLE (LOGLEVEL, LOGTYPE, MESSAGE, CREATEDATE) values (0, 6, 'old', datetime('now', 'localtime', '-40 days'))"))
+            "insert into LOGTABLE (LOGLEVEL, LOGTYPE, MESSAGE, CREATEDATE) values (0, 1, 'old', datetime('now', 'localtime', '-40 days'))"))
         {
             old.ExecuteNonQuery();
         }

@@ -110,11 +110,11 @@ namespace SytaNia.Desktop.Reunion
                     { "LSC Is Handled", "false" }
                 });
                 ServiceProvider?.GetService<ITelemetryService>()?.Flush();
-                LogService.GetInstance().Log(LogLevel.Error, "Unhandled exception: " + (e.Exception?.ToString() ?? e.Message ?? "Unhandled exception (no details)"), LogType.File);
+                LogService.GetInstance().Log(LogLevel.Error, "Unhandled exception: " + (e.Exception?.ToString() ?? e.Message ?? "Unhandled exception (no details)"), LogType.App);
             }
             catch (Exception inner)
             {
-                LogService.GetInstance().Log(LogLevel.Error, inner, LogType.File, "Error during telemetry/logging (non-fatal):");
+                LogService.GetInstance().Log(LogLevel.Error, inner, LogType.App, "Error during telemetry/logging (non-fatal):");
             }
 
             // Clean up external browser processes when the app is about to crash.
@@ -143,7 +143,7 @@ namespace SytaNia.Desktop.Reunion
             }
             catch (Exception cleanupEx)
             {
-                LogService.GetInstance().Log(LogLevel.Error, cleanupEx, LogType.File, "Error during emergency cleanup (non-fatal):");
+                LogService.GetInstance().Log(LogLevel.Error, cleanupEx, LogType.App, "Error during emergency cleanup (non-fatal):");
             }
         }
 
@@ -699,7 +699,7 @@ namespace SytaNia.Desktop.Reunion
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Error, ex, LogType.File, "Error cleaning up browsers on exit:");
+                LogService.GetInstance().Log(LogLevel.Error, ex, LogType.App, "Error cleaning up browsers on exit:");
             }
             finally
             {

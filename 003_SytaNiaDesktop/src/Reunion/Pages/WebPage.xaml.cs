@@ -463,7 +463,7 @@ public sealed partial class WebPage : Page
             {
                 string error = jsonData?.error;
 
-                LogService.GetInstance().Log(LogLevel.Info, $"POS: {error}", LogType.Server);
+                LogService.GetInstance().Log(LogLevel.Info, $"POS: {error}", LogType.Pos);
             }
             else if (function == "ExitApp")
             {
@@ -477,7 +477,7 @@ public sealed partial class WebPage : Page
         }
         else if (!string.IsNullOrEmpty(thisDataOrAnyData))
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"Web Console: {thisDataOrAnyData}", LogType.Script);
+            LogService.GetInstance().Log(LogLevel.Info, $"Web Console: {thisDataOrAnyData}", LogType.Console);
         }
     }
 

@@ -30,7 +30,7 @@ namespace SytaNia.Desktop.Reunion.Screens
 
             hardwareOverlayLogTimer = DispatcherQueue.CreateTimer();
             hardwareOverlayLogTimer.Tick += (sender, args) =>
-                LogService.GetInstance().Log(LogLevel.Info, "Hardware: " + HardwareInfo(), LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, "Hardware: " + HardwareInfo(), LogType.App);
             ChangedHardwareOverlayLogTimerInterval();
 
             ApplyHardwareSettings();

@@ -209,7 +209,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 if (appSettings == null)
                 {
                     LogService.GetInstance().Log(LogLevel.Info,
-                        "Config import: no AppSettings element, fullscreen resolution skipped", LogType.File);
+                        "Config import: no AppSettings element, fullscreen resolution skipped", LogType.App);
                     return;
                 }
                 // The raw XML is read again because the deserialised booleans cannot tell a
@@ -237,28 +237,28 @@ namespace SytaNia.Desktop.Reunion.Utils
                     }
                     LogService.GetInstance().Log(LogLevel.Info, "Config import: split fullscreen format " +
                         $"(Main={appSettings.MainWindowFullScreen}, DualDisplay={appSettings.DualDisplayWindowFullScreen})",
-                        LogType.File);
+                        LogType.App);
                 }
                 else if (hasLegacyElement)
                 {
                     appSettings.MainWindowFullScreen = appSettings.WindowFullScreen;
                     appSettings.DualDisplayWindowFullScreen = appSettings.WindowFullScreen;
                     LogService.GetInstance().Log(LogLevel.Info, $"Config import: legacy MineRaFullScreen=" +
-                        $"{appSettings.WindowFullScreen} seeded into both fullscreen settings", LogType.File);
+                        $"{appSettings.WindowFullScreen} seeded into both fullscreen settings", LogType.App);
                 }
                 else
                 {
                     appSettings.MainWindowFullScreen = true;
                     appSettings.DualDisplayWindowFullScreen = true;
                     LogService.GetInstance().Log(LogLevel.Info, "Config import: no fullscreen elements, " +
-                        $"defaults applied ({true})", LogType.File);
+                        $"defaults applied ({true})", LogType.App);
                 }
             }
             catch (Exception ex)
             {
                 LogService.GetInstance().Log(LogLevel.Warning,
                     "Config import: fullscreen format resolution failed, using deserialised values: " + ex.Message,
-                    LogType.File);
+                    LogType.App);
             }
         }
 
@@ -328,7 +328,7 @@ namespace SytaNia.Desktop.Reunion.Utils
             if (appSettings == null)
             {
                 LogService.GetInstance().Log(LogLevel.Info,
-                    "Config import: no AppSettings element, app settings not saved", LogType.File);
+                    "Config import: no AppSettings element, app settings not saved", LogType.App);
                 return;
             }
 

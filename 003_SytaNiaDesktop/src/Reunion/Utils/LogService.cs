@@ -29,7 +29,7 @@ namespace SytaNia.Desktop.Reunion.Utils
             return logService;
         }
 
-        public void Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel omniLogLevel, string message, LogType type = LogType.System, string stackTrace = "")
+        public void Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel omniLogLevel, string message, LogType type = LogType.App, string stackTrace = "")
         {
             var log = new MelriVik.Omni.Domain.DataModel.Base.Log.Log()
             {
@@ -41,7 +41,7 @@ namespace SytaNia.Desktop.Reunion.Utils
             logRepository.Save(log);
         }
 
-        public void Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel omniLogLevel, Exception ex, LogType type = LogType.System, string prefix = "")
+        public void Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel omniLogLevel, Exception ex, LogType type = LogType.App, string prefix = "")
         {
             if (ex == null) return;
 

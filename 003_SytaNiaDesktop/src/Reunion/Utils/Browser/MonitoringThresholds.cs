@@ -91,39 +91,39 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser
             if (dict.TryGetValue("--melrivik-mon-browser-mem=".TrimEnd('='), out var memStr) && double.TryParse(memStr, out var memVal))
             {
                 thresholds.MemoryThresholdMB = memVal;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Memory threshold set to {memVal}MB", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Memory threshold set to {memVal}MB", LogType.App);
             }
 
             if (dict.TryGetValue("--melrivik-mon-browser-cpu=".TrimEnd('='), out var cpuStr) && double.TryParse(cpuStr, out var cpuVal))
             {
                 thresholds.CpuThresholdPercent = cpuVal;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: CPU threshold set to {cpuVal}%", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: CPU threshold set to {cpuVal}%", LogType.App);
             }
 
             // int.TryParse rejects fractions, so "1500.5" leaves the DOM threshold at 0.
             if (dict.TryGetValue("--melrivik-mon-browser-dom", out var domStr) && int.TryParse(domStr, out var domVal))
             {
                 thresholds.DomNodesThreshold = domVal;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: DOM nodes threshold set to {domVal}", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: DOM nodes threshold set to {domVal}", LogType.App);
             }
 
             if (dict.TryGetValue("--melrivik-mon-browser-jsheap", out var jsHeapStr) && double.TryParse(jsHeapStr, out var jsHeapVal))
             {
                 thresholds.JsHeapThresholdMB = jsHeapVal;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: JS Heap threshold set to {jsHeapVal}MB", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: JS Heap threshold set to {jsHeapVal}MB", LogType.App);
             }
 
             if (dict.TryGetValue("--melrivik-mon-browser-threads", out var threadStr) && int.TryParse(threadStr, out var threadVal))
             {
                 thresholds.ThreadCountThreshold = threadVal;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Thread count threshold set to {threadVal}", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Thread count threshold set to {threadVal}", LogType.App);
             }
 
             // The value is not range-checked; 0 or a negative number is stored as given.
             if (dict.TryGetValue("--melrivik-mon-health-check", out var healthStr) && int.TryParse(healthStr, out var healthVal))
             {
                 thresholds.PeriodicHealthCheckMinutes = healthVal;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Health check interval set to {healthVal} minutes", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Health check interval set to {healthVal} minutes", LogType.App);
             }
 
             // Any value other than "true" (case-insensitive), such as "1" or "yes", sets the flag
@@ -131,13 +131,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser
             if (dict.TryGetValue("--melrivik-mon-detailed", out var detailedStr))
             {
                 thresholds.EnableDetailedLogging = detailedStr.Equals("true", StringComparison.OrdinalIgnoreCase);
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Detailed logging {(thresholds.EnableDetailedLogging ? "enabled" : "disabled")}", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Detailed logging {(thresholds.EnableDetailedLogging ? "enabled" : "disabled")}", LogType.App);
             }
 
             if (dict.TryGetValue("--melrivik-mon-notify", out var notifyStr))
             {
                 thresholds.ShowBrowserNotifications = notifyStr.Equals("true", StringComparison.OrdinalIgnoreCase);
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Browser notifications {(thresholds.ShowBrowserNotifications ? "enabled" : "disabled")}", LogType.File);
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Browser notifications {(thresholds.ShowBrowserNotifications ? "enabled" : "disabled")}", LogType.App);
             }
 
             return thresholds;

@@ -23,25 +23,25 @@ public static class BrowserDirectoryCleanup
 
         // Orphaned browsers are killed before the directory is deleted, because a running browser
         // still holds files in the profile and the delete would fail or leave part of it behind.
-        LogService.GetInstance().Log(LogLevel.Info, "Browser: Killing orphaned browsers from previous runs", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, "Browser: Killing orphaned browsers from previous runs", LogType.App, "");
         var cleaner = new BrowserCleanupManager(userDataDir);
         await cleaner.KillOrphanedBrowsersAsync();
-        LogService.GetInstance().Log(LogLevel.Info, "Browser: Orphaned browser cleanup complete", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, "Browser: Orphaned browser cleanup complete", LogType.App, "");
 
         LogService.GetInstance().Log(LogLevel.Info,
-            "Browser: Cleaning up main user data directory at START: " + userDataDir, LogType.File, "");
+            "Browser: Cleaning up main user data directory at START: " + userDataDir, LogType.App, "");
         // A failed cleanup does not stop the launch; the path is returned either way, so the
         // browser may start on leftover profile data.
         bool cleaned = await CleanupUserDataDirectoryAsync(userDataDir);
         if (cleaned)
         {
             LogService.GetInstance().Log(LogLevel.Info,
-                "Browser: Main user data directory cleaned successfully", LogType.File, "");
+                "Browser: Main user data directory cleaned successfully", LogType.App, "");
         }
         else
         {
             LogService.GetInstance().Log(LogLevel.Warning,
-                "Browser: Failed to fully clean up main user data directory, continuing anyway", LogType.File, "");
+                "Browser: Failed to fully clean up main user data directory, continuing anyway", LogType.App, "");
         }
 
         return userDataDir;
@@ -67,13 +67,13 @@ public static class BrowserDirectoryCleanup
         // needed deleting.
         if (string.IsNullOrEmpty(userDataDirectory))
         {
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}UserDataDirectory is null or empty, skipping cleanup", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}UserDataDirectory is null or empty, skipping cleanup", LogType.App, "");
             return false;
         }
 
         if (!Directory.Exists(userDataDirectory))
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}UserDataDirectory does not exist, no cleanup needed: {userDataDirectory}", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}UserDataDirectory does not exist, no cleanup needed: {userDataDirectory}", LogType.App, "");
             return true;
         }
 
@@ -81,19 +81,19 @@ public static class BrowserDirectoryCleanup
         // false without deleting, so it should not assume the directory is gone.
         if (!await CleanupLock.WaitAsync(TimeSpan.FromSeconds(30)))
         {
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Cleanup already in progress, skipping duplicate cleanup attempt", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Cleanup already in progress, skipping duplicate cleanup attempt", LogType.App, "");
             return false;
         }
 
         try
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cleaning up browser user data directory: {userDataDirectory}", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cleaning up browser user data directory: {userDataDirectory}", LogType.App, "");
 
             // This is checked again inside the lock because the caller that held the lock may have
             // deleted the directory while this one waited.
             if (!Directory.Exists(userDataDirectory))
             {
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Directory was already deleted by another process", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Directory was already deleted by another process", LogType.App, "");
                 return true;
             }
 
@@ -115,12 +115,12 @@ public static class BrowserDirectoryCleanup
                         await ForceDeleteDirectoryAsync(userDataDirectory);
                     }
 
-                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Successfully deleted user data directory on attempt {attempt}", LogType.File, "");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Successfully deleted user data directory on attempt {attempt}", LogType.App, "");
                     return true;
                 }
                 catch (UnauthorizedAccessException uae)
                 {
-                    LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Attempt {attempt}/{retryCount}: Access denied deleting directory: {uae.Message}", LogType.File, "");
+                    LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Attempt {attempt}/{retryCount}: Access denied deleting directory: {uae.Message}", LogType.App, "");
                     if (attempt < retryCount)
                     {
                         try
@@ -133,18 +133,18 @@ public static class BrowserDirectoryCleanup
                         }
                         catch (Exception attrEx)
                         {
-                            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to remove read-only attributes: {attrEx.Message}", LogType.File, "");
+                            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to remove read-only attributes: {attrEx.Message}", LogType.App, "");
                         }
                     }
                 }
                 catch (DirectoryNotFoundException)
                 {
-                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Directory was deleted during cleanup attempt", LogType.File, "");
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Directory was deleted during cleanup attempt", LogType.App, "");
                     return true;
                 }
                 catch (IOException ioEx)
                 {
-                    LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Attempt {attempt}/{retryCount}: IO error deleting directory: {ioEx.Message}", LogType.File, "");
+                    LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Attempt {attempt}/{retryCount}: IO error deleting directory: {ioEx.Message}", LogType.App, "");
                     if (attempt < retryCount)
                     {
                         await Task.Delay(retryDelayMs);
@@ -152,7 +152,7 @@ public static class BrowserDirectoryCleanup
                 }
                 catch (Exception ex)
                 {
-                    LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Attempt {attempt}/{retryCount}: Unexpected error deleting directory: {ex.Message}", LogType.File, "");
+                    LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Attempt {attempt}/{retryCount}: Unexpected error deleting directory: {ex.Message}", LogType.App, "");
                     if (attempt < retryCount)
                     {
                         await Task.Delay(retryDelayMs);
@@ -160,7 +160,7 @@ public static class BrowserDirectoryCleanup
                 }
             }
 
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Failed to delete user data directory after {retryCount} attempts", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Failed to delete user data directory after {retryCount} attempts", LogType.App, "");
             return false;
         }
         finally
@@ -199,7 +199,7 @@ public static class BrowserDirectoryCleanup
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to delete subdirectory {subDir.Name}: {ex.Message}", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to delete subdirectory {subDir.Name}: {ex.Message}", LogType.App, "");
             }
         }
 
@@ -227,7 +227,7 @@ public static class BrowserDirectoryCleanup
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to delete file {file.Name}: {ex.Message}", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to delete file {file.Name}: {ex.Message}", LogType.App, "");
             }
         }
 
@@ -269,7 +269,7 @@ public static class BrowserDirectoryCleanup
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to remove read-only from file {file.FullName}: {ex.Message}", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to remove read-only from file {file.FullName}: {ex.Message}", LogType.App, "");
             }
         }
 
@@ -284,7 +284,7 @@ public static class BrowserDirectoryCleanup
             }
             catch (Exception ex)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to remove read-only from directory {subDir.FullName}: {ex.Message}", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Failed to remove read-only from directory {subDir.FullName}: {ex.Message}", LogType.App, "");
             }
         }
     }

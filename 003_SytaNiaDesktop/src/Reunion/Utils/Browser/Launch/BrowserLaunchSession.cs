@@ -29,13 +29,13 @@ public class BrowserLifecycleCallbacks
         {
             if (OnStartupFail == null)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}OnStartupFail undefined", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}OnStartupFail undefined", LogType.App, "");
             }
             OnStartupFail?.Invoke(result);
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, "Error in OnStartupFail callback: " + ex.Message, LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, "Error in OnStartupFail callback: " + ex.Message, LogType.App, "");
         }
     }
 
@@ -45,13 +45,13 @@ public class BrowserLifecycleCallbacks
         {
             if (OnRuntimeException == null)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}OnRuntimeException undefined", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}OnRuntimeException undefined", LogType.App, "");
             }
             OnRuntimeException?.Invoke(ex);
         }
         catch (Exception logEx)
         {
-            LogService.GetInstance().Log(LogLevel.Error, "Error in OnRuntimeException callback: " + logEx.Message, LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, "Error in OnRuntimeException callback: " + logEx.Message, LogType.App, "");
         }
     }
 
@@ -64,7 +64,7 @@ public class BrowserLifecycleCallbacks
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, "Error in OnClose callback: " + ex.Message, LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, "Error in OnClose callback: " + ex.Message, LogType.App, "");
         }
     }
     public void InvokeUserCancel()
@@ -73,13 +73,13 @@ public class BrowserLifecycleCallbacks
         {
             if (OnUserCancel == null)
             {
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}OnUserCancel undefined", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}OnUserCancel undefined", LogType.App, "");
             }
             OnUserCancel?.Invoke();
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, "Error in OnUserCancel callback: " + ex.Message, LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, "Error in OnUserCancel callback: " + ex.Message, LogType.App, "");
         }
     }
 
@@ -119,7 +119,7 @@ public class BrowserLaunchSession
             if (phaseContext != null)
             {
                 phaseContext.CurrentSession = null;
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Session tracking stopped", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Session tracking stopped", LogType.App, "");
             }
         }
     }
@@ -165,7 +165,7 @@ public class BrowserLaunchSession
     /// </summary>
     public async void Run(CancellationToken runToken = default)
     {
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}=== Run START (phase sequence orchestration) ===", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}=== Run START (phase sequence orchestration) ===", LogType.App, "");
 
         try
         {
@@ -180,7 +180,7 @@ public class BrowserLaunchSession
 
             var startupSequence = new StartupPhaseSequence();
 
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Executing sequence: {nameof(StartupPhaseSequence)}", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Executing sequence: {nameof(StartupPhaseSequence)}", LogType.App, "");
             var startupResult = await startupSequence.ExecuteAsync(CreatePhaseExecutor());
 
             // A failed result that still allows continuing is treated like success, and the launch
@@ -192,10 +192,10 @@ public class BrowserLaunchSession
                 return;
             }
 
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}StartupPhaseSequence complete - browser is now in control", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}StartupPhaseSequence complete - browser is now in control", LogType.App, "");
 
 
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Waiting for browser commands (startMainPhase, cancelStartup, timeout)...", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Waiting for browser commands (startMainPhase, cancelStartup, timeout)...", LogType.App, "");
             if (phaseContext?.CurrentSession != null)
             {
                 var sessionForCleanup = phaseContext.CurrentSession;
@@ -227,16 +227,16 @@ public class BrowserLaunchSession
                 if (startupCfg?.DisableDevTools ?? false)
                 {
                     LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}DevTools disabled — triggering main phase directly",
-                        LogType.File, "");
+                        LogType.App, "");
                     await RunMainPhaseSequenceAsync();
                 }
             }
 
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}=== Run END (startup complete, awaiting browser commands) ===", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}=== Run END (startup complete, awaiting browser commands) ===", LogType.App, "");
         }
         catch (OperationCanceledException)
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cancelled by token", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cancelled by token", LogType.App, "");
             // Cancellation is reported as a runtime exception, not as a user cancellation, and the
             // session is still shut down.
             NotifyRuntimeException(new OperationCanceledException("Operation was cancelled"));
@@ -263,7 +263,7 @@ public class BrowserLaunchSession
     /// </summary>
     private async void OnPhaseCommandReceived(object? sender, PhaseCommandEventArgs e)
     {
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Phase command received: " + e.SequenceName, LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Phase command received: " + e.SequenceName, LogType.App, "");
 
         try
         {
@@ -283,7 +283,7 @@ public class BrowserLaunchSession
                         {
                             if (isExitInProgress)
                             {
-                                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Exit already in progress, ignoring duplicate exit command", LogType.File, "");
+                                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Exit already in progress, ignoring duplicate exit command", LogType.App, "");
                                 return;
                             }
                             isExitInProgress = true;
@@ -308,14 +308,14 @@ public class BrowserLaunchSession
 
                 default:
                     {
-                        LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Unknown phase sequence: {e.SequenceName}", LogType.File, "");
+                        LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Unknown phase sequence: {e.SequenceName}", LogType.App, "");
                         break;
                     }
             }
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error executing phase sequence '{e.SequenceName}': {ex.Message}", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error executing phase sequence '{e.SequenceName}': {ex.Message}", LogType.App, "");
             NotifyRuntimeException(ex);
             await ExecuteEmergencyShutdownAsync();
         }
@@ -326,20 +326,20 @@ public class BrowserLaunchSession
     /// </summary>
     private async Task RunMainPhaseSequenceAsync()
     {
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Starting MainPhaseSequence...", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Starting MainPhaseSequence...", LogType.App, "");
 
         var mainPhase = new MainPhaseSequence();
         var result = await mainPhase.ExecuteAsync(CreatePhaseExecutor());
 
         if (!result.Success && !result.CanContinue)
         {
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}MainPhaseSequence failed", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}MainPhaseSequence failed", LogType.App, "");
             HandleFailure(result);
             await ExecuteEmergencyShutdownAsync();
             return;
         }
 
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}MainPhaseSequence complete - starting monitoring", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}MainPhaseSequence complete - starting monitoring", LogType.App, "");
 
         // If phaseContext were null here, this would throw. It is set in Run before any command
         // handler is attached.
@@ -348,7 +348,7 @@ public class BrowserLaunchSession
         // stops them.
         await monitors.ExecuteAsync(CreatePhaseExecutor());
 
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}MonitorPhaseSequence started (long-running)", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}MonitorPhaseSequence started (long-running)", LogType.App, "");
     }
 
     /// <summary>
@@ -356,7 +356,7 @@ public class BrowserLaunchSession
     /// </summary>
     private async Task RunShutdownAsync()
     {
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Shutting down (user requested)...", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Shutting down (user requested)...", LogType.App, "");
         NotifyUserCancellation();
         await ExecuteEmergencyShutdownAsync();
     }
@@ -379,21 +379,21 @@ public class BrowserLaunchSession
 
     private void NotifyUserCancellation()
     {
-        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}User cancelled startup", LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}User cancelled startup", LogType.App, "");
         if (callbacks == null)
         {
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}callbacks undefined", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}callbacks undefined", LogType.App, "");
         }
         callbacks?.InvokeUserCancel();
     }
 
     private void NotifyStartupFailure(PhaseResult result)
     {
-        LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Startup failure: " + result.ErrorMessage, LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Startup failure: " + result.ErrorMessage, LogType.App, "");
 
         if (callbacks == null)
         {
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}callbacks undefined", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}callbacks undefined", LogType.App, "");
         }
         callbacks?.InvokeStartupFail(result);
     }
@@ -403,11 +403,11 @@ public class BrowserLaunchSession
     /// </summary>
     private void NotifyRuntimeException(Exception ex)
     {
-        LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Runtime exception: " + ex.Message, LogType.File, "");
+        LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Runtime exception: " + ex.Message, LogType.App, "");
 
         if (callbacks == null)
         {
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}callbacks undefined", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}callbacks undefined", LogType.App, "");
         }
         callbacks?.InvokeRuntimeException(ex);
     }
@@ -420,7 +420,7 @@ public class BrowserLaunchSession
     {
         try
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}ExecuteEmergencyShutdownAsync - Starting emergency cleanup", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}ExecuteEmergencyShutdownAsync - Starting emergency cleanup", LogType.App, "");
 
             // The browser is closed before the directory is deleted, because the browser's open
             // files would block the delete.
@@ -428,15 +428,15 @@ public class BrowserLaunchSession
 
             if (!string.IsNullOrEmpty(phaseContext?.UserDataDir))
             {
-                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cleaning up directories during emergency shutdown", LogType.File, "");
+                LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cleaning up directories during emergency shutdown", LogType.App, "");
                 await CleanupDirectoriesAsync(phaseContext.UserDataDir);
             }
 
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}ExecuteEmergencyShutdownAsync - Emergency cleanup complete", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}ExecuteEmergencyShutdownAsync - Emergency cleanup complete", LogType.App, "");
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}ExecuteEmergencyShutdownAsync error: " + ex.Message, LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}ExecuteEmergencyShutdownAsync error: " + ex.Message, LogType.App, "");
         }
         finally
         {
@@ -450,7 +450,7 @@ public class BrowserLaunchSession
     {
         try
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cleaning up main user data directory: {userDataDir}", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Cleaning up main user data directory: {userDataDir}", LogType.App, "");
             // This goes through the shared cleanup lock. If a startup cleanup is running, this
             // call may wait up to 30 seconds and then give up.
             bool mainCleaned = await BrowserDirectoryCleanup.CleanupUserDataDirectoryAsync(userDataDir, 3, 500);
@@ -458,18 +458,18 @@ public class BrowserLaunchSession
             if (mainCleaned)
             {
                 LogService.GetInstance().Log(LogLevel.Info,
-                    $"{BrowserRun.LogPrefix}Main user data directory cleaned successfully", LogType.File, "");
+                    $"{BrowserRun.LogPrefix}Main user data directory cleaned successfully", LogType.App, "");
             }
             else
             {
                 LogService.GetInstance().Log(LogLevel.Warning,
-                    $"{BrowserRun.LogPrefix}Failed to fully clean up main user data directory", LogType.File, "");
+                    $"{BrowserRun.LogPrefix}Failed to fully clean up main user data directory", LogType.App, "");
             }
 
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error cleaning up directories: {ex.Message}", LogType.File, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error cleaning up directories: {ex.Message}", LogType.App, "");
         }
     }
 

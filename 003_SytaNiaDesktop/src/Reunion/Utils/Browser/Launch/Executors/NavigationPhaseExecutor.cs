@@ -136,7 +136,7 @@ public class NavigationPhaseExecutor
         {
             // Detection is skipped when disabled, or when the URL is set and not a POS URL; an
             // empty URL still goes on to detection.
-            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Skipping POS detection (non-POS URL or disabled)", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Skipping POS detection (non-POS URL or disabled)", LogType.App, "");
             // A soft failure tells the caller the launch goes on without a confirmed POS screen.
             return PhaseResult.SoftFailed("POS detection skipped (non-POS or disabled)");
         }
@@ -164,7 +164,7 @@ public class NavigationPhaseExecutor
                 var mainProcess = ctx.CurrentSession.MainProcess;
                 if (mainProcess != null && !mainProcess.IsRunning)
                 {
-                    LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Browser process has exited (PID: {mainProcess.ProcessId}) - triggering silent cleanup", LogType.Technical, "");
+                    LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Browser process has exited (PID: {mainProcess.ProcessId}) - triggering silent cleanup", LogType.App, "");
                     // A closed browser raises the session-closed event so cleanup runs without a
                     // shutdown prompt.
                     ctx.CurrentSession.RaiseSessionClosed();
@@ -179,13 +179,13 @@ public class NavigationPhaseExecutor
                     // second window lasts.
                     if ((DateTime.UtcNow - startTime).TotalMilliseconds < AuthenticationTimeoutMs)
                     {
-                        LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}DOM unreachable but browser is running, retrying POS detection (authentication dialog may be active)...", LogType.Technical, "");
+                        LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}DOM unreachable but browser is running, retrying POS detection (authentication dialog may be active)...", LogType.App, "");
                         await Task.Delay(1000, ctx.CancellationToken);
                         continue;
                     }
                 }
 
-                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Detection cancelled and browser is still running: {state.LastException}", LogType.Technical, "");
+                LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Detection cancelled and browser is still running: {state.LastException}", LogType.App, "");
                 // Outside sign-in, or after the window is spent, a cancelled detection with a live
                 // browser ends the phase as cancelled.
                 return PhaseResult.Cancelled($"Detection failed: {state.LastException}");
@@ -201,14 +201,14 @@ public class NavigationPhaseExecutor
             {
                 if ((DateTime.UtcNow - startTime).TotalMilliseconds < AuthenticationTimeoutMs)
                 {
-                    LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}POS not ready yet, authentication may still be in progress, continuing to wait...", LogType.Technical, "");
+                    LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}POS not ready yet, authentication may still be in progress, continuing to wait...", LogType.App, "");
                     // No pause is needed here because the timed-out detection has already waited.
                     continue;
                 }
             }
 
             // POS unreachable but browser is alive — don't close it, allow user navigation
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}POS not detected — browser alive, allowing user to continue", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}POS not detected — browser alive, allowing user to continue", LogType.App, "");
             // Any other result leaves the browser open so the user can still navigate by hand.
             return PhaseResult.SoftFailed("POS not detected — continuing");
         }

@@ -70,7 +70,7 @@ public class PreparePhaseExecutor
             // e.g. -1920,0 for a monitor left of the primary.
             ctx.BrowserConfiguration.WindowX = targetMonitor.rcMonitor.Left;
             ctx.BrowserConfiguration.WindowY = targetMonitor.rcMonitor.Top;
-            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Initial window position set to monitor {ctx.StartupConfig.MainDisplayIndex} at ({targetMonitor.rcMonitor.Left},{targetMonitor.rcMonitor.Top})", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Initial window position set to monitor {ctx.StartupConfig.MainDisplayIndex} at ({targetMonitor.rcMonitor.Left},{targetMonitor.rcMonitor.Top})", LogType.App, "");
         }
 
         ctx.BrowserConfiguration.ExitRequiresAuth = ctx.StartupConfig.CancelRequiresAuth;
@@ -107,18 +107,18 @@ public class PreparePhaseExecutor
     {
         try
         {
-            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Checking for orphaned browsers in user data directory: {ctx.UserDataDir}", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Checking for orphaned browsers in user data directory: {ctx.UserDataDir}", LogType.App, "");
 
             var cleanupManager = new BrowserCleanupManager(ctx.UserDataDir);
             await cleanupManager.KillOrphanedBrowsersAsync();
 
-            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Orphaned browser cleanup complete", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Orphaned browser cleanup complete", LogType.App, "");
         }
         catch (Exception ex)
         {
             // Cleanup errors are logged and not thrown, so a failed cleanup never stops the
             // launch.
-            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Error during orphaned browser cleanup: {ex.Message}", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Warning, $"{BrowserRun.LogPrefix}Error during orphaned browser cleanup: {ex.Message}", LogType.App, "");
         }
     }
 }

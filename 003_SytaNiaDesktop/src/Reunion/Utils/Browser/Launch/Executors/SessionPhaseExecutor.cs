@@ -51,7 +51,7 @@ public class SessionPhaseExecutor
     {
         // async void because it is an event handler; every exception is caught so none escapes to
         // the caller.
-        LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}OnUserRequestedShutdown: User requested shutdown - running shutdown pipeline", LogType.Technical, "");
+        LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}OnUserRequestedShutdown: User requested shutdown - running shutdown pipeline", LogType.App, "");
 
         try
         {
@@ -59,11 +59,11 @@ public class SessionPhaseExecutor
             var shutdownSequence = new ShutdownPhaseSequence(ctx.CurrentSession);
             await shutdownSequence.ExecuteAsync(new PhaseExecutor(ctx));
 
-            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Shutdown pipeline complete", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Shutdown pipeline complete", LogType.App, "");
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error in shutdown pipeline: {ex.Message}", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}Error in shutdown pipeline: {ex.Message}", LogType.App, "");
         }
         finally
         {
@@ -78,7 +78,7 @@ public class SessionPhaseExecutor
     private void OnSessionClosed()
     {
         // No shutdown pipeline runs here, since the browser process is already gone.
-        LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}OnSessionClosed: Process terminated - cleanup only", LogType.Technical, "");
+        LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}OnSessionClosed: Process terminated - cleanup only", LogType.App, "");
         ctx.Callbacks.InvokeClose(ctx.CurrentSession, ctx.UserDataDir);
     }
 
@@ -100,18 +100,18 @@ public class SessionPhaseExecutor
             // Skip if service checking is disabled
             if (!ctx.CurrentSession.AppConfig.DisableWhenOffline)
             {
-                LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Service checking is disabled (DisableWhenOffline=false)", LogType.Technical, "");
+                LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Service checking is disabled (DisableWhenOffline=false)", LogType.App, "");
                 return Task.FromResult(true);
             }
 
-            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Starting service checker in parallel...", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}Starting service checker in parallel...", LogType.App, "");
 
             var checker = new BrowserServiceChecker(ctx.CurrentSession);
             return checker.CheckServicesAsync(ctx.CancellationToken);
         }
         catch (Exception ex)
         {
-            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}StartServiceCheckingAsync exception: {ex.Message}", LogType.Technical, "");
+            LogService.GetInstance().Log(LogLevel.Error, $"{BrowserRun.LogPrefix}StartServiceCheckingAsync exception: {ex.Message}", LogType.App, "");
             // Setup errors give a false result and are not thrown, so session creation still
             // succeeds.
             return Task.FromResult(false);

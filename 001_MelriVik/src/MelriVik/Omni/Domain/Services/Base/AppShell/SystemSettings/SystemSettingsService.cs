@@ -89,7 +89,7 @@ namespace MelriVik.Omni.Domain.Services.Base.AppShell.SystemSettings
                 logRepository.Save(new Log
                 {
                     LogLevel = LogLevel.Error,
-                    LogType = LogType.Other,
+                    LogType = LogType.App,
                     Message = ex.Message,
                     Stacktrace = ex.StackTrace
                 });

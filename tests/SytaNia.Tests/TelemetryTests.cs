@@ -109,4 +109,18 @@ public class TelemetryTests
         Assert.Empty(disabled.Lines);
         Assert.Single(ingestion.Received("ExceptionData"));
     }
+
+    [Fact]
+    public void ReconfigureFromTheSettingsPageKeepsTheBuildsConnectionString()
+    {
+        using var ingestion = new IngestionListener();
+        var service = new AppInsightsTelemetryService();
+        service.Initialize(new TelemetrySettings { InternalConnectionString = ingestion.ConnectionString }, TelemetryApplication.LsCentralAppShell);
+
+        service.Reconfigure(new TelemetrySettings { Enabled = true, SendUsage = true, SendExceptions = true });
+        service.TrackEvent("LSC POSStarted", new Dictionary<string, string>());
+        service.Flush();
+
+        Assert.Single(ingestion.Received("EventData"));
+    }
 }

@@ -14,6 +14,7 @@ namespace MelriVik.Omni.Domain.Services.Base.Telemetry
         private readonly object sync = new();
         private readonly List<(TelemetryConfiguration Configuration, TelemetryClient Client)> clients = new();
         private TelemetrySettings settings = new();
+        private string internalConnectionString;
         private TelemetryApplication application;
 
         public void Initialize(TelemetrySettings settings, TelemetryApplication application)
@@ -30,15 +31,8 @@ namespace MelriVik.Omni.Domain.Services.Base.Telemetry
         {
             lock (sync)
             {
-                var internalConnectionString = settings.InternalConnectionString ?? this.settings.InternalConnectionString;
-                this.settings = new TelemetrySettings
-                {
-                    InternalConnectionString = internalConnectionString,
-                    Enabled = settings.Enabled,
-                    ConnectionString = settings.ConnectionString,
-                    SendUsage = settings.SendUsage,
-                    SendExceptions = settings.SendExceptions
-                };
+                this.settings = settings;
+                internalConnectionString = settings.InternalConnectionString ?? internalConnectionString;
 
                 foreach (var (configuration, client) in clients)
                 {

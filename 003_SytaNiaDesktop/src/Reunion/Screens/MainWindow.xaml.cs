@@ -36,9 +36,13 @@ namespace SytaNia.Desktop.Reunion.Screens
             ApplyHardwareSettings();
         }
 
-        /// <summary>Opens <paramref name="config"/> in this window's web page.</summary>
+        /// <summary>
+        /// Opens <paramref name="config"/> in this window's web page. The hardware log is written by
+        /// the app's main window only (the settings page starts and stops it there).
+        /// </summary>
         public MainWindow(SettingsConfig config) : this()
         {
+            StopHardwareOverlayLogTimer();
             MainWindowContentFrame.Navigate(typeof(WebPage), config);
             if (MainWindowContentFrame.Content is WebPage page)
             {

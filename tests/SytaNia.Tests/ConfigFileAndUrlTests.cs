@@ -56,6 +56,10 @@ public class ConfigFileAndUrlTests
         Assert.Equal("tenant-1", saas.Tenant);
         Assert.Equal("Production", saas.Path);
         Assert.Equal("https://businesscentral.example/tenant-1/Production/?company=CRONUS", saas.ToString());
+
+        var tablet = new BusinessCentralUrl("http://pos.example:8080/Instance/tablet.aspx?company=CRONUS&page=99008880", false);
+        Assert.Equal("Instance/tablet.aspx", tablet.Path);
+        Assert.Equal("http://pos.example:8080/Instance/tablet.aspx?company=CRONUS&page=99008880", tablet.ToString());
     }
 
     [Fact]
@@ -77,6 +81,9 @@ public class ConfigFileAndUrlTests
         Assert.Contains(UrlErrorCode.MissingPath, empty.Errors);
         Assert.Contains(UrlErrorCode.Empty, empty.Errors);
 
-        Assert.Contains(UrlErrorCode.InvalidFormat, new BusinessCentralUrl("not a url", false).Errors);
+        var malformed = new BusinessCentralUrl("not a url", false);
+        malformed.RunAllValidations();
+        Assert.Equal(UrlErrorCode.InvalidFormat, malformed.GetStatus("Url").UrlErrorCode);
+        Assert.DoesNotContain(UrlErrorCode.Empty, malformed.Errors);
     }
 }

@@ -344,13 +344,26 @@ namespace SytaNia.Desktop.Reunion
                 {
                     var databaseExceptionMessageDialog = new MessageDialog(SqliteHelper.DatabaseConnectionString() + Environment.NewLine + Environment.NewLine + ex.Message + Environment.NewLine + Environment.NewLine + ex.StackTrace + Environment.NewLine + Environment.NewLine + ex.InnerException?.Message + Environment.NewLine + Environment.NewLine + ex.InnerException?.StackTrace);
                     databaseExceptionMessageDialog.Commands.Add(new UICommand("Ok", (command) => { }));
-                    MainWindow.InitializeWithWindow(databaseExceptionMessageDialog);
+                    EnsureMainWindow().InitializeWithWindow(databaseExceptionMessageDialog);
                     await databaseExceptionMessageDialog.ShowAsync();
                 }
 
                 // Close the app
                 Current.Exit();
             }
+        }
+
+        /// <summary>
+        /// The window a dialog shows over. Protocol commands run without one, so it is opened for their dialogs.
+        /// </summary>
+        public MainWindow EnsureMainWindow()
+        {
+            if (MainWindow == null)
+            {
+                MainWindow = new MainWindow();
+                MainWindow.Activate();
+            }
+            return MainWindow;
         }
 
         public void OpenConfigInNewWindow(SettingsConfig config)

@@ -727,7 +727,11 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 			if (file != null)
 			{
+				// The page's edits are saved first; the import then stores its own configs and app settings,
+				// and the page's copies are not saved over them.
+				await SaveConfig(selectedConfig);
 				await ImportExportUtil.GetInstance().ImportConfig(file.Path, ImportExportUtil.ConfigSource.Manual);
+				selectedConfig = null;
 				await LoadConfig();
 			}
 		}
@@ -753,7 +757,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 			if (file != null)
 			{
-				SelectedConfig.Url = file.Path;
+				SelectedConfigUrl = file.Path;
 			}
 		}
 
@@ -778,11 +782,13 @@ namespace SytaNia.Desktop.Reunion.Pages
 						App.ServiceProvider.GetService<ISystemSettingsService>().DeleteSystemSetting("SettingsFileLastUpdatedKey");
 						ImportExportUtil.GetInstance().SaveAppSettings(AppSettings, ImportExportUtil.ConfigSource.Manual);
 						await ImportExportUtil.GetInstance().ImportConfig(file.Path, ImportExportUtil.ConfigSource.AutoUpdate);
+						selectedConfig = null;
 						await LoadConfig();
 
 						// The path is stored only after the import and reload have finished. It is
 						// not saved here.
 						AppSettings.AutoUpdatePath = file.Path;
+						NotifyPropertyChanged("AppSettings");
 					}));
 				deleteWarning.DefaultCommandIndex = 0;
 				deleteWarning.Commands.Add(new UICommand(resourceLoader.GetString("App_Cancel")));
@@ -799,7 +805,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 			if (file != null)
 			{
-				SelectedConfig.Url = file.Path;
+				SelectedConfigUrl = file.Path;
 			}
 		}
 

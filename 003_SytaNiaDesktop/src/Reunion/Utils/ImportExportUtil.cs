@@ -159,7 +159,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                     dialog.Commands.Add(new UICommand(resourceLoader.GetString("App_Ok"), command =>
                     {
                     }));
-                    ((App)Application.Current).MainWindow!.InitializeWithWindow(dialog);
+                    ((App)Application.Current).EnsureMainWindow().InitializeWithWindow(dialog);
                     await dialog.ShowAsync();
                 }
                 return;
@@ -343,7 +343,7 @@ namespace SytaNia.Desktop.Reunion.Utils
             {
                 // Load configs from installation folder
                 CrossSettings.Current.AddOrUpdateValue("AutoUpdateKey", true);
-                CrossSettings.Current.AddOrUpdateValue("AutoUpdatePathKey", "C:\\ExampleVendor\\AppShell\\AppShellConfig.xml");
+                CrossSettings.Current.AddOrUpdateValue("AutoUpdatePathKey", App.AppShellConfigPath);
             }
 
             // write both per-window fullscreen keys, plus the legacy key.

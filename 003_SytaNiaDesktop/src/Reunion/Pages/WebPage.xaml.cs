@@ -56,6 +56,8 @@ public sealed partial class WebPage : Page
 
     private bool loginInProgress;
 
+    private bool cleanedUp;
+
     private static readonly string[] LoginFormMarkers =
     [
         "ms-nav-auth-credentialtable-textboxholder",
@@ -179,6 +181,12 @@ public sealed partial class WebPage : Page
             (Application.Current as App).MainWindow.SetBackButton(false);
         }
         base.OnNavigatingFrom(e);
+    }
+
+    protected override void OnNavigatedFrom(NavigationEventArgs e)
+    {
+        base.OnNavigatedFrom(e);
+        WebViewCleanup();
     }
 
     private async Task HandleWebView2InitException(Exception ex)
@@ -412,15 +420,25 @@ public sealed partial class WebPage : Page
 
     private void WebviewOnWebMessageReceived(WebView2 sender, CoreWebView2WebMessageReceivedEventArgs args)
     {
+        string details = null;
         try
         {
-            var details = args.WebMessageAsJson;
+            details = args.WebMessageAsJson;
         }
         catch (Exception)
         {
         }
 
-        var thisDataOrAnyData = args.TryGetWebMessageAsString();
+        string thisDataOrAnyData;
+        try
+        {
+            thisDataOrAnyData = args.TryGetWebMessageAsString();
+        }
+        catch (ArgumentException)
+        {
+            // The page posted an object or a number (console.log(object)): it is read as its JSON text.
+            thisDataOrAnyData = details ?? string.Empty;
+        }
         if (IsJson(thisDataOrAnyData))
         {
             dynamic jsonData = JsonConvert.DeserializeObject(thisDataOrAnyData);
@@ -746,6 +764,7 @@ public sealed partial class WebPage : Page
         }
 
         await AddAppShellInfo();
+        CheckLoginStatus();
     }
 
     public async Task SplashAndCancel(string txt)
@@ -1241,8 +1260,13 @@ public sealed partial class WebPage : Page
         dualDisplayWindows[id].Activate();
     }
 
+    /// <summary>Runs once, however the page is left (ExitApp, back, settings, its window closed).</summary>
     public void WebViewCleanup()
     {
+        if (cleanedUp)
+            return;
+        cleanedUp = true;
+
         ServiceUptime.Clear();
         PageCancellationCts?.Cancel();
         OngoingDetectionCts?.Cancel();

@@ -155,6 +155,7 @@ namespace SytaNia.Desktop.Reunion.Screens
         {
             hardwareTimer.Stop();
             hardwareOverlayLogTimer.Stop();
+            (MainWindowContentFrame.Content as WebPage)?.WebViewCleanup();
             if (Application.Current is App app && app.MainWindow == this)
             {
                 await app.CleanupBrowsersOnExitAsync();

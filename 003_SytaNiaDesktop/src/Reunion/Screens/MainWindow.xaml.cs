@@ -7,6 +7,7 @@ using Microsoft.UI.Xaml;
 using Plugin.Settings;
 using SytaNia.Desktop.Reunion.Pages;
 using SytaNia.Desktop.Reunion.Utils;
+using SytaNia.Desktop.Reunion.Utils.Browser.Launch;
 
 namespace SytaNia.Desktop.Reunion.Screens
 {
@@ -18,6 +19,7 @@ namespace SytaNia.Desktop.Reunion.Screens
     {
         private readonly DispatcherQueueTimer hardwareTimer;
         private readonly DispatcherQueueTimer hardwareOverlayLogTimer;
+        private bool browserCleanupDone;
 
         public MainWindow()
         {
@@ -156,9 +158,16 @@ namespace SytaNia.Desktop.Reunion.Screens
             hardwareTimer.Stop();
             hardwareOverlayLogTimer.Stop();
             (MainWindowContentFrame.Content as WebPage)?.WebViewCleanup();
-            if (Application.Current is App app && app.MainWindow == this)
+            if (Application.Current is App app && app.MainWindow == this && !browserCleanupDone)
             {
+                // With an external browser session the window stays open until the browser is
+                // shut down, then closes again; without one it closes at once.
+                browserCleanupDone = true;
+                bool waitForBrowser = BrowserRun.GetCurrentSession() != null;
+                args.Handled = waitForBrowser;
                 await app.CleanupBrowsersOnExitAsync();
+                if (waitForBrowser)
+                    Close();
             }
         }
     }

@@ -141,8 +141,8 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
         }
 
         /// <summary>
-        /// No-op when nothing was started or the session is already closed. Otherwise it goes
-        /// through the same once-only session-closed path as a browser exit.
+        /// No-op when nothing was started or the session is already closed. Otherwise it runs
+        /// the once-only shutdown pipeline (monitors, DevTools, browser processes, temporary files).
         /// </summary>
         public async Task CloseAsync()
         {
@@ -151,9 +151,9 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
 
             try
             {
-                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "CloseAsync() called - triggering shutdown pipeline via OnSessionClosed");
-                RaiseSessionClosed();
-                // RaiseSessionClosed may only post the work. The fixed 3000 ms wait gives the
+                LogService.GetInstance().Log(LogLevel.Info, BrowserRun.LogPrefix + "CloseAsync() called - triggering shutdown pipeline via OnUserRequestedShutdown");
+                RequestShutdown();
+                // RequestShutdown may only post the work. The fixed 3000 ms wait gives the
                 // posted shutdown pipeline time to run before the caller continues; nothing here
                 // awaits its completion.
                 await Task.Delay(3000);

@@ -71,25 +71,26 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
         }
 
         /// <summary>
-        /// Makes <paramref name="window"/> the session's dual window and moves it to the dual
-        /// display, unless another watcher got there first.
+        /// Makes <paramref name="window"/> the session's dual window, unless another watcher got
+        /// there first, and returns the session's dual window.
         /// </summary>
-        protected async Task AdoptDualWindowAsync(BrowserWindow window)
+        protected BrowserWindow AdoptDualWindow(BrowserWindow window)
         {
             lock (session)
             {
-                if (session.DualWindow != null)
-                    return;
-                session.SetDualWindow(window);
+                if (session.DualWindow == null)
+                {
+                    session.SetDualWindow(window);
+                    LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}{GetType().Name}: dual display window found");
+                }
+                return session.DualWindow;
             }
-            LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}{GetType().Name}: dual display window found");
-            await session.GetWindowPositioner().PositionDualWindowAsync(window);
         }
     }
 
     /// <summary>
-    /// Places the dual display popup as soon as its native window appears, before its page can be
-    /// reached through DevTools, so that it does not show on the main display first.
+    /// Takes note of the dual display popup as soon as its native window appears, before its page
+    /// can be reached through DevTools; the DualDisplayMonitor places it once its target is known.
     /// </summary>
     public class EarlyWindowPositioner : SessionWatcher
     {
@@ -97,12 +98,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
 
         protected override TimeSpan Interval => TimeSpan.FromMilliseconds(100);
 
-        protected override async Task CheckAsync(CancellationToken token)
+        protected override Task CheckAsync(CancellationToken token)
         {
             var mainHandle = session.MainWindow?.NativeWindow?.Handle ?? IntPtr.Zero;
             var processId = session.MainProcess?.ProcessId ?? 0;
             if (session.DualWindow != null || mainHandle == IntPtr.Zero || processId == 0)
-                return;
+                return Task.CompletedTask;
 
             bool found = false;
             NativeMethods.EnumWindows((hWnd, lParam) =>
@@ -118,15 +119,17 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
 
             if (found)
             {
-                await AdoptDualWindowAsync(new BrowserWindow { IsMain = false });
+                AdoptDualWindow(new BrowserWindow { IsMain = false });
             }
+            return Task.CompletedTask;
         }
     }
 
     /// <summary>
     /// Watches the browser's DevTools targets for the dual display page: attaches its target and
-    /// DevTools connection to the dual window (placing the window if the early positioner has not),
-    /// and forgets the window once its page is gone, so that a reopened popup is placed again.
+    /// DevTools connection to the dual window (the one the early positioner noted, if any) and
+    /// places it on the dual display, and forgets the window once its page is gone, so that a
+    /// reopened popup is placed again.
     /// </summary>
     public class DualDisplayMonitor : SessionWatcher
     {
@@ -167,15 +170,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
                 return;
             }
 
-            var window = dualWindow ?? new BrowserWindow { IsMain = false };
+            // The connection goes to the session's dual window, whichever watcher adopted it;
+            // setting it disposes the window's previous one.
+            var window = AdoptDualWindow(new BrowserWindow { IsMain = false });
             window.TargetId = dualTarget.Id;
             window.Title = dualTarget.Title;
             window.Url = dualTarget.Url;
             window.DevToolsConnection = connection;
-            if (dualWindow == null)
-            {
-                await AdoptDualWindowAsync(window);
-            }
+            await session.GetWindowPositioner().PositionDualWindowAsync(window);
         }
     }
 }

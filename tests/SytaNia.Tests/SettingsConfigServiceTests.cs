@@ -130,4 +130,16 @@ public class SettingsConfigServiceTests
         Assert.Equal(BrowserType.Chrome, read.BrowserType);
         Assert.Equal("--a", read.WebView2Arguments);
     }
+
+    [Fact]
+    public void UpgradingAnOlderTableAddsTheWebView2Column()
+    {
+        TestDatabase.Create();
+        using var connection = new Connection();
+        connection.CreateCommand("DROP TABLE SETTINGSCONFIG; CREATE TABLE SETTINGSCONFIG(ID text PRIMARY KEY); INSERT INTO SETTINGSCONFIG VALUES('a');").ExecuteNonQuery();
+
+        DB.UpdateTables(new List<string> { SettingsConfigRepository.UpdateTable21 });
+
+        Assert.Equal(0L, connection.CreateCommand("SELECT UseWebView2 FROM SETTINGSCONFIG").ExecuteScalar());
+    }
 }

@@ -117,7 +117,7 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
         public const string UpdateTable10 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN HardwareStationComputer 	text NULL COLLATE NOCASE";
         public const string UpdateTable15 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN ServiceTierComputer 	text NULL COLLATE NOCASE";
         public const string UpdateTable18 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN OpenInNewWindow 	int default 0 NOT NULL";
-        public const string UpdateTable21 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN UseWebView2 integer NOT NULL";
+        public const string UpdateTable21 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN UseWebView2 integer default 0 NOT NULL";
         public const string UpdateTable19 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN HardwareStationPort 	text NULL COLLATE NOCASE";
         public const string UpdateTable20 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN ServiceTierPort 	text NULL COLLATE NOCASE";
         public const string UpdateTable22 = @"ALTER TABLE SETTINGSCONFIG ADD COLUMN GridRow 	int default 0 NOT NULL";

@@ -70,7 +70,10 @@ public class SystemSettingsAndLogTests
         Assert.Equal(3, logs.GetAll().Count);
         Assert.DoesNotContain(logs.GetAll(), l => l.Message == "old");
 
-        logs.DeleteAll();
+        logs.DeleteAll(LogLevel.All, LogType.Console);
+        Assert.Equal(2, logs.GetAll().Count);
+        Assert.DoesNotContain(logs.GetAll(), l => l.LogType == LogType.Console);
+        logs.DeleteAll(LogLevel.All, LogType.All);
         Assert.Empty(logs.GetAll());
     }
 }

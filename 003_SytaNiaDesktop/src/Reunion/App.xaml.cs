@@ -296,6 +296,10 @@ namespace SytaNia.Desktop.Reunion
                         LaunchApp(forceSettings: true);
                         return;
                     }
+                    else if (!await ConfirmProtocolCommandAsync(uriDescription))
+                    {
+                        // Any page or program can send a command: without the user's consent nothing changes.
+                    }
                     else if (uriDescription.StartsWith("addconfig?s="))
                     {
                         // Add new config passed as a string argument
@@ -364,6 +368,22 @@ namespace SytaNia.Desktop.Reunion
                 MainWindow.Activate();
             }
             return MainWindow;
+        }
+
+        /// <summary>
+        /// Asks the user whether a protocol command that changes configurations or settings may run.
+        /// </summary>
+        private async Task<bool> ConfirmProtocolCommandAsync(string command)
+        {
+            var resourceLoader = new ResourceLoader();
+            var dialog = new MessageDialog(string.Format(resourceLoader.GetString("App_ConfirmProtocolCommand"), command), resourceLoader.GetString("App_Settings"));
+            var yes = new UICommand(resourceLoader.GetString("App_Yes"));
+            dialog.Commands.Add(yes);
+            dialog.Commands.Add(new UICommand(resourceLoader.GetString("App_No")));
+            dialog.DefaultCommandIndex = 1;
+            dialog.CancelCommandIndex = 1;
+            EnsureMainWindow().InitializeWithWindow(dialog);
+            return await dialog.ShowAsync() == yes;
         }
 
         public void OpenConfigInNewWindow(SettingsConfig config)

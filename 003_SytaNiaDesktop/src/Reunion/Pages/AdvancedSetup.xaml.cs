@@ -89,9 +89,13 @@ namespace SytaNia.Desktop.Reunion.Pages
                     }
                 }
                 // The full-url check runs last and sets UrlInvalid on its own. The flag set in the
-                // branches above is replaced, while UrlError keeps the text built there.
+                // branches above is replaced, and UrlError follows it.
                 bcUrl.ValidateFullUrl();
                 UrlInvalid = !bcUrl.IsValid;  
+                if (!UrlInvalid)
+                    UrlError = null;
+                else if (string.IsNullOrEmpty(UrlError))
+                    UrlError = string.Join(", ", bcUrl.Errors.Select(LocalizeError));
             }
         }
 

@@ -129,10 +129,10 @@ namespace SytaNia.Desktop.Reunion.Pages
                 // whole process.
                 Application.Current.Exit();
             }
-            //When the app is running in a separate window, get the window handle
-            else if (webPage.Config.OpenInNewWindow)
+            //When the app is running in a separate window, close that window
+            else if (webPage.Window != null && webPage.Config.OpenInNewWindow)
             {
-               var sender = WindowNative.GetWindowHandle(this);
+               webPage.Window.Close();
             }
             //When the app is running in a frame, go back to the previous page
             else

@@ -34,6 +34,8 @@ public sealed partial class DorroRen : Page
 {
     private ResourceLoader resourceLoader;
     private System.Timers.Timer serviceUpdateTimer;
+    // Set while the page is shown: a check that finishes after the page is left does not restart the timer.
+    private bool isShown;
     SettingsConfig selectedConfig;
 
     public DorroRen()
@@ -93,17 +95,18 @@ public sealed partial class DorroRen : Page
         // checks run against the loaded entries.
         await ((MineRaViewModel)DataContext).LoadConfig();
 
-        // The handler is attached on every navigation to this page and never detached in
-        // OnNavigatedFrom, so each return to the page adds one more subscription to the same
-        // timer.
+        // The handler is attached on every navigation to this page and detached in
+        // OnNavigatedFrom, so the timer keeps one subscription.
+        isShown = true;
         serviceUpdateTimer.Elapsed += ServiceUpdateTimerOnElapsed;
         StartServiceCheck();
     }
 
     protected override void OnNavigatedFrom(NavigationEventArgs e)
     {
-        // Only the timer is stopped here; a check already queued on the dispatcher still runs and
-        // starts the timer again when it finishes.
+        // A check already queued on the dispatcher still runs, but does not start the timer again.
+        isShown = false;
+        serviceUpdateTimer.Elapsed -= ServiceUpdateTimerOnElapsed;
         serviceUpdateTimer.Stop();
         base.OnNavigatedFrom(e);
     }
@@ -117,14 +120,14 @@ public sealed partial class DorroRen : Page
         await Dispatcher.RunAsync(CoreDispatcherPriority.High, () =>
         {
             ((MineRaViewModel)DataContext).UpdateServiceResults(e);
-            serviceUpdateTimer.Start();
+            if (isShown) serviceUpdateTimer.Start();
         });
     }
 
     private async void StartServiceCheck()
     {
         await ((MineRaViewModel)DataContext).StartServiceChecks();
-        serviceUpdateTimer.Start();
+        if (isShown) serviceUpdateTimer.Start();
     }
 
     /// <summary>
@@ -139,7 +142,7 @@ public sealed partial class DorroRen : Page
         ((App)Application.Current).MainWindow.DispatcherQueue.TryEnqueue(DispatcherQueuePriority.High, async () =>
         {
             await ((MineRaViewModel)DataContext).StartServiceChecks();
-            serviceUpdateTimer.Start();
+            if (isShown) serviceUpdateTimer.Start();
         });
     }
 

@@ -19,10 +19,10 @@ public sealed partial class LogPage : Page
 {
     #region Variables
     /// <summary>
-    /// Remembers which tab is shown so Save and Delete act on that log type. It starts as the enum
-    /// default, which Save and Delete use until a tab is tapped.
+    /// Remembers which tab is shown so Save and Delete act on that log type. It starts on the
+    /// application tab, which the page opens on.
     /// </summary>
-    private LogType logType;
+    private LogType logType = LogType.App;
     #endregion
 
     #region Constructor, Destructor

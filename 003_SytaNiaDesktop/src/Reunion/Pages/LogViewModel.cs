@@ -36,11 +36,11 @@ public class LogViewModel : BaseViewModel
     public LogViewModel()
     { }
 
-    public async void LoadLogs()
+    public async Task LoadLogs()
     {
         // Both lists are fetched before DisplayLogs is set, so tab switches read cached lists.
-        // Because this is async void, callers cannot await it, and a tab tapped before it finishes
-        // shows a list that is still null.
+        // The page does not await it, so a tab tapped before it finishes shows a list that is
+        // still null.
         appLogs = await LogService.GetInstance().GetAsync(LogLevel.All, LogType.App);
         consoleLogs = await LogService.GetInstance().GetAsync(LogLevel.All, LogType.Console);
         DisplayLogs = appLogs;
@@ -121,12 +121,12 @@ public class LogViewModel : BaseViewModel
     /// Deletes the logs.
     /// </summary>
     /// <param name="type">the type of logs to delete</param>
-    public void DeleteLogs(LogType type)
+    public async void DeleteLogs(LogType type)
     {
         LogService.GetInstance().DeleteAll(LogLevel.All, type);
-        // Reloads both lists and resets the view to application logs, even after deleting console
-        // logs.
-        LoadLogs();
+        // Reloads both lists, then shows the list of the tab the logs were deleted from.
+        await LoadLogs();
+        LoadLogs(type);
     }
     #endregion
 

@@ -353,9 +353,8 @@ namespace SytaNia.Desktop.Reunion.Pages
             {
                 return;
             }
-            // selectedConfig is assumed non-null here. At the root it is null unless the count
-            // check above returned first.
-            if (string.IsNullOrEmpty(selectedConfig.FolderId))
+            // At the root selectedConfig is null, which stays at Home like a top-level folder.
+            if (string.IsNullOrEmpty(selectedConfig?.FolderId))
             {
                 // This means Home as well :D
                 SelectFolder((SettingsConfig?)null);
@@ -441,7 +440,7 @@ namespace SytaNia.Desktop.Reunion.Pages
         {
             try
             {
-                var executableProcess = new Process
+                using var executableProcess = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {
@@ -456,7 +455,7 @@ namespace SytaNia.Desktop.Reunion.Pages
                 // Permission denied, try again as admin
                 try
                 {
-                    var adminProcess = new Process
+                    using var adminProcess = new Process
                     {
                         StartInfo = new ProcessStartInfo
                         {
@@ -470,8 +469,7 @@ namespace SytaNia.Desktop.Reunion.Pages
                 }
                 catch (Exception)
                 {
-                    // This message is formatted with the config's description. The fallback below
-                    // passes the raw resource string without formatting.
+                    // This message is formatted with the config's description, as is the fallback below.
                     MessageDialog dialog = new MessageDialog(string.Format(resourceLoader.GetString("DorroRen_CantOpenApplication"), config.Description));
                     (App.Current as App).MainWindow.InitializeWithWindow(dialog);
                     await dialog.ShowAsync();
@@ -479,7 +477,7 @@ namespace SytaNia.Desktop.Reunion.Pages
             }
             catch (Exception)
             {
-                MessageDialog dialog = new MessageDialog(resourceLoader.GetString("DorroRen_CantOpenApplication"));
+                MessageDialog dialog = new MessageDialog(string.Format(resourceLoader.GetString("DorroRen_CantOpenApplication"), config.Description));
                 (App.Current as App).MainWindow.InitializeWithWindow(dialog);
                 await dialog.ShowAsync();
             }
@@ -506,12 +504,14 @@ namespace SytaNia.Desktop.Reunion.Pages
             foreach (var config in this.configs)
             {
                 bool hasServiceCheck = false;
+                int checkedServices = 0;
                 bool serviceTierOnline = true;
                 bool hardwareStationOnline = true;
 
                 if (!string.IsNullOrEmpty(config.HardwareStationComputer) && !string.IsNullOrEmpty(config.HardwareStationPort))
                 {
                     hasServiceCheck = true;
+                    checkedServices++;
                     if (int.TryParse(config.HardwareStationPort, out int hardwarePort))
                     {
                         hardwareStationOnline = await configService.CheckServiceConnectionAsync(config.HardwareStationComputer, hardwarePort);
@@ -525,6 +525,7 @@ namespace SytaNia.Desktop.Reunion.Pages
                 if (!string.IsNullOrEmpty(config.ServiceTierComputer) && !string.IsNullOrEmpty(config.ServiceTierPort))
                 {
                     hasServiceCheck = true;
+                    checkedServices++;
                     if (int.TryParse(config.ServiceTierPort, out int servicePort))
                     {
                         serviceTierOnline = await configService.CheckServiceConnectionAsync(config.ServiceTierComputer, servicePort);
@@ -543,7 +544,8 @@ namespace SytaNia.Desktop.Reunion.Pages
                 {
                     config.ServiceStatus = SettingsConfigServiceStatus.Online;
                 }
-                else if (hardwareStationOnline || serviceTierOnline)
+                // Partial needs two checked services; an unchecked one counts as online above.
+                else if ((hardwareStationOnline || serviceTierOnline) && checkedServices == 2)
                 {
                     config.ServiceStatus = SettingsConfigServiceStatus.Partial;
                 }

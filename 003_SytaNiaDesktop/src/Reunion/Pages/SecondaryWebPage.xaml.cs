@@ -39,14 +39,16 @@ public partial class SecondaryWebPage : Page
     {
       // The Runtime domain must be enabled before console events are emitted.
       await SecondaryWebView.CoreWebView2.CallDevToolsProtocolMethodAsync("Runtime.enable", "{}");
+      SecondaryWebView.CoreWebView2.GetDevToolsProtocolEventReceiver("Runtime.consoleAPICalled").DevToolsProtocolEventReceived -= Utils.ConsoleEventHandler.OnConsoleAPICalledEventReceived;
       SecondaryWebView.CoreWebView2.GetDevToolsProtocolEventReceiver("Runtime.consoleAPICalled").DevToolsProtocolEventReceived += Utils.ConsoleEventHandler.OnConsoleAPICalledEventReceived;
+      SecondaryWebView.CoreWebView2.GetDevToolsProtocolEventReceiver("Runtime.exceptionThrown").DevToolsProtocolEventReceived -= Utils.ConsoleEventHandler.OnConsoleExceptionThrownEventReceived;
       SecondaryWebView.CoreWebView2.GetDevToolsProtocolEventReceiver("Runtime.exceptionThrown").DevToolsProtocolEventReceived += Utils.ConsoleEventHandler.OnConsoleExceptionThrownEventReceived;
     }
     if (Utils.Utils.WebView2Utils.OpenDevToolsOnStartup())
       SecondaryWebView.CoreWebView2.OpenDevToolsWindow();
 
-    // Each call adds another subscription. After repeated calls, the handler runs once per call
-    // for each message.
+    // Removed first, so repeated calls keep a single subscription.
+    SecondaryWebView.WebMessageReceived -= SecondaryWebViewOnWebMessageReceived;
     SecondaryWebView.WebMessageReceived += SecondaryWebViewOnWebMessageReceived;
 
     SecondaryWebView.NavigateToString(html);

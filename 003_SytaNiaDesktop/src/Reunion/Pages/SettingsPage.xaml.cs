@@ -493,6 +493,10 @@ public sealed partial class SettingsPage
 
     private async void SimplifiedUrlDialog_OnPrimaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
+        if (((SettingsViewModel)DataContext).SelectedConfig == null)
+        {
+            return;
+        }
         ((SettingsViewModel)DataContext).SelectedConfig.IsSaas = ((SettingsViewModel)DataContext).UrlProperties.IsSaas;
         ((SettingsViewModel)DataContext).SelectedConfigUrl = ((SettingsViewModel)DataContext).UrlProperties.Url;
         ((SettingsViewModel)DataContext).SaveConfigs();

@@ -403,15 +403,14 @@ public sealed partial class WebPage : Page
 
     private void CoreWebView2OnBasicAuthenticationRequested(CoreWebView2 sender, CoreWebView2BasicAuthenticationRequestedEventArgs args)
     {
-        if (Config.ManualAuthentication)
-        {
-            basicAuthChallengeCount++;
+        // Counted with or without manual authentication, so rejected credentials are not resent
+        // on every new challenge.
+        basicAuthChallengeCount++;
 
-            if (CredentialsWereRejected)
-            {
-                args.Cancel = true;
-                return;
-            }
+        if (CredentialsWereRejected)
+        {
+            args.Cancel = true;
+            return;
         }
 
         args.Response.UserName = Config.UsernameToUse;

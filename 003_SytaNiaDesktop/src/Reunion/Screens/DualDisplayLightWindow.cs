@@ -60,8 +60,10 @@ namespace SytaNia.Desktop.Reunion.Screens
                     }
 
                     // Runtime full-screen requests are accepted only after the startup state has
-                    // been applied, and the registration is removed on close.
-                    StrongReferenceMessenger.Default.Register<DualDisplayFullScreenMessage>(this, (recipient, message) => ApplyFullScreen(message.FullScreen));
+                    // been applied, and the registration is removed on close; a window closed
+                    // during the full-screen call is not registered.
+                    if (!isClosed)
+                        StrongReferenceMessenger.Default.Register<DualDisplayFullScreenMessage>(this, (recipient, message) => ApplyFullScreen(message.FullScreen));
                 }
                 catch (Exception ex)
                 {

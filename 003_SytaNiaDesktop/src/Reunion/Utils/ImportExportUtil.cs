@@ -178,8 +178,9 @@ namespace SytaNia.Desktop.Reunion.Utils
             }
             var importedConfigs = await configService!.GetAllAsync();
             // The loop merges by Id: an incoming config replaces a stored one with the same Id,
-            // and new Ids are appended. Duplicate Ids within the file leave only the last one.
-            foreach (var config in appConfig.SettingsConfigs!)
+            // and new Ids are appended. Duplicate Ids within the file leave only the last one. A
+            // file without configs keeps the stored ones and still applies its app settings.
+            foreach (var config in appConfig.SettingsConfigs ?? [])
             {
                 var importedScanner = importedConfigs.FirstOrDefault(x => x.Id == config.Id);
                 if (importedScanner != null)
@@ -287,7 +288,7 @@ namespace SytaNia.Desktop.Reunion.Utils
             {
                 AutoUpdate = CrossSettings.Current.GetValueOrDefault("AutoUpdateKey", false),
                 AutoUpdatePath = CrossSettings.Current.GetValueOrDefault("AutoUpdatePathKey", string.Empty),
-                WindowFullScreen = CrossSettings.Current.GetValueOrDefault("MainWindowFullScreenKey", true),
+                WindowFullScreen = CrossSettings.Current.GetValueOrDefault("WindowFullScreenKey", true),
                 MainWindowFullScreen = CrossSettings.Current.GetValueOrDefault("MainWindowFullScreenKey", true),
                 DualDisplayWindowFullScreen = CrossSettings.Current.GetValueOrDefault("DualDisplayWindowFullScreenKey", true),
                 ToggleFullScreen = CrossSettings.Current.GetValueOrDefault("AllowToggleFullScreen", true),

@@ -85,7 +85,7 @@ namespace SytaNia.Desktop.Reunion.Utils
 
         public void DeleteAll(LogLevel level, LogType type)
         {
-            logRepository.DeleteAll();
+            logRepository.DeleteAll(level, type);
         }
 
     }

@@ -83,7 +83,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                         url += ":" + GetString(PortKey, "");
                     url += "/" + GetString(WebServiceInstanceKey, DefaultWebService) + "/tablet.aspx";
                     if (!string.IsNullOrEmpty(GetString(Company, "")))
-                        url += "?company=" + GetString(Company, "");
+                        url += "?company=" + Uri.EscapeDataString(GetString(Company, ""));
                     if (!string.IsNullOrEmpty(GetString(PageKey, DefaultPage)))
                     {
                         if (string.IsNullOrEmpty(GetString(Company, "")))

@@ -87,7 +87,8 @@ namespace SytaNia.Desktop.Reunion.Views
                 });
             }
 
-            foreach (var item in Items)
+            // Items set to null leaves the empty grid.
+            foreach (var item in Items ?? [])
             {
                 var startGridItem = new MineRaGridItem
                 {

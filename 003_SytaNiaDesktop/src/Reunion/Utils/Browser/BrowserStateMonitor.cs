@@ -25,6 +25,8 @@ public class BrowserStateMonitor
     private BrowserWindowState currentMainWindowState;
     private BrowserWindowState currentDualWindowState;
     private BrowserPerformanceMetrics currentPerformanceMetrics;
+    // The sample last reported, which each new sample is compared against, so slow growth adds up.
+    private BrowserPerformanceMetrics reportedPerformanceMetrics;
     
     // Threshold monitoring
     private MonitoringThresholds thresholds;
@@ -518,7 +520,7 @@ public class BrowserStateMonitor
             // Get process metrics
             try
             {
-                var proc = System.Diagnostics.Process.GetProcessById(mainProcess.ProcessId);
+                using var proc = System.Diagnostics.Process.GetProcessById(mainProcess.ProcessId);
                 // Bytes are converted to MB with a 1024 × 1024 divisor. For example, 524,288,000
                 // bytes becomes 500.0 MB.
                 metrics.WorkingSetMemoryMB = proc.WorkingSet64 / (1024.0 * 1024.0);
@@ -604,13 +606,13 @@ public class BrowserStateMonitor
             {
                 bool hasSignificantChange = false;
                 
-                // Check if there's been a significant change in memory or CPU usage
-                if (Math.Abs(currentPerformanceMetrics.WorkingSetMemoryMB - metrics.WorkingSetMemoryMB) > 50.0)
+                // Check if there's been a significant change in memory or CPU usage since the last report
+                if (Math.Abs(reportedPerformanceMetrics.WorkingSetMemoryMB - metrics.WorkingSetMemoryMB) > 50.0)
                 {
                     hasSignificantChange = true;
                 }
 
-                if (Math.Abs(currentPerformanceMetrics.CpuUsagePercent - metrics.CpuUsagePercent) > 10.0)
+                if (Math.Abs(reportedPerformanceMetrics.CpuUsagePercent - metrics.CpuUsagePercent) > 10.0)
                 {
                     hasSignificantChange = true;
                 }
@@ -622,6 +624,7 @@ public class BrowserStateMonitor
 
                 if (hasSignificantChange)
                 {
+                    reportedPerformanceMetrics = metrics;
                     // Fire event on background thread to avoid blocking
                     _ = Task.Run(() =>
                     {

@@ -239,6 +239,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Automation
 
                     new DomVerification
                     {
+                        // The Yes button has the password page's Next id, so that page must be gone first.
+                        Type = DomVerificationType.ElementDoesNotExist,
+                        ElementId = PasswordInputId,
+                        TimeoutMs = 5000
+                    },
+
+                    new DomVerification
+                    {
                         Type = DomVerificationType.ElementExists,
                         ElementId = NextButtonId,
                         ShouldExist = true,

@@ -286,9 +286,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Automation
             ";
 
             var result = await window.ExecuteScriptAsync(script);
-            // The script returns a string, so the JSON result carries quotes; comparing against
-            // the bare word "clickable" means this succeeds only if the wrapper delivers it
-            // unquoted.
+            // The connection hands a string result back unquoted, so the bare word is compared.
             return result == "clickable";
         }
 
@@ -306,10 +304,9 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Automation
             ";
 
             var result = await window.ExecuteScriptAsync(script);
-            // ExecuteScriptAsync returns the script result as JSON, so a string arrives wrapped in
-            // quotes; trimming them gives the raw value, but escaped characters inside stay
-            // escaped, so an expected value with quotes or backslashes will not match.
-            var currentValue = result?.Trim('"') ?? "";
+            // ExecuteScriptAsync hands a string result back unquoted and unescaped, so it is the
+            // field's value as it stands, edge quotes included.
+            var currentValue = result ?? "";
 
             return currentValue == expectedValue;
         }
@@ -363,8 +360,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Automation
             ";
 
             var result = await window.ExecuteScriptAsync(script);
-            // Same rule as the clickable check: the bare words are compared, so any quoting of the
-            // JSON string result makes every outcome count as not clicked.
+            // Same rule as the clickable check: the string result arrives unquoted.
             return result == "removed" || result == "disabled" || result == "hidden";
         }
 

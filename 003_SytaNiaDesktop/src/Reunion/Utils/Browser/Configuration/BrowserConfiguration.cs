@@ -578,9 +578,12 @@ public class BrowserConfiguration
     /// </summary>
     private void AddWindowsIntegratedAuthArguments(List<string> args)
     {
-        // Enable Windows Integrated Authentication for automatic SSO
-        args.Add("--auth-server-allowlist=*");
-        args.Add("--auth-negotiate-delegate-allowlist=*");
+        // Enable Windows Integrated Authentication for automatic SSO, for the configured server only
+        if (Uri.TryCreate(Url, UriKind.Absolute, out var serverUri))
+        {
+            args.Add($"--auth-server-allowlist={serverUri.Host}");
+            args.Add($"--auth-negotiate-delegate-allowlist={serverUri.Host}");
+        }
     }
 
     /// <summary>

@@ -97,11 +97,11 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core
                 }
 
                 LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}{browserName} process started with PID: {process.Id}");
-                // Exited only fires when EnableRaisingEvents is true. If the process exits before
-                // the handler is attached, the event can still be raised, because setting this
-                // flag on an already-exited process triggers it.
-                process.EnableRaisingEvents = true;
+                // Exited only fires when EnableRaisingEvents is true. The handler is attached first,
+                // so a process that has already exited, for which setting the flag raises the
+                // event at once, is still reported.
                 process.Exited += OnProcessExited;
+                process.EnableRaisingEvents = true;
 
                 // Wait a bit for process to initialize
                 await Task.Delay(500);

@@ -14,6 +14,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Core;
 public class BrowserWindow
 {
     private DevToolsConnection? devToolsConnection;
+    private EventHandler<BrowserMessageReceivedEventArgs>? messageReceived;
 
     /// <summary>
     /// Gets or sets the target ID from Chrome DevTools.
@@ -37,6 +38,7 @@ public class BrowserWindow
 
     /// <summary>
     /// Gets or sets the DevTools connection (automatically disposes previous connection).
+    /// The MessageReceived subscribers move to the new connection.
     /// </summary>
     public DevToolsConnection? DevToolsConnection
     {
@@ -46,6 +48,7 @@ public class BrowserWindow
             // Dispose previous connection to prevent memory leaks
             if (devToolsConnection != null && !ReferenceEquals(devToolsConnection, value))
             {
+                devToolsConnection.MessageReceived -= messageReceived;
                 try
                 {
                     devToolsConnection.Dispose();
@@ -54,6 +57,10 @@ public class BrowserWindow
                 {
                     // Ignore disposal errors
                 }
+            }
+            if (value != null && !ReferenceEquals(devToolsConnection, value))
+            {
+                value.MessageReceived += messageReceived;
             }
             devToolsConnection = value;
         }
@@ -71,6 +78,7 @@ public class BrowserWindow
     {
         add
         {
+            messageReceived += value;
             if (DevToolsConnection != null)
             {
                 DevToolsConnection.MessageReceived += value;
@@ -78,6 +86,7 @@ public class BrowserWindow
         }
         remove
         {
+            messageReceived -= value;
             if (DevToolsConnection != null)
             {
                 DevToolsConnection.MessageReceived -= value;

@@ -541,6 +541,7 @@ public sealed class DevToolsConnection : IDisposable
             try
             {
                 var messageBuilder = new StringBuilder();
+                var decoder = Encoding.UTF8.GetDecoder();
                 System.Net.WebSockets.WebSocketReceiveResult result;
 
                 // Receive full message
@@ -553,11 +554,11 @@ public sealed class DevToolsConnection : IDisposable
                     // builder empty, and the check below then drops it.
                     if (result.MessageType == System.Net.WebSockets.WebSocketMessageType.Text)
                     {
-                        // Each fragment is decoded on its own. A multi-byte UTF-8 character that
-                        // is split across the 8192-byte buffer boundary would be decoded
-                        // incorrectly.
-                        var chunk = Encoding.UTF8.GetString(buffer, 0, result.Count);
-                        messageBuilder.Append(chunk);
+                        // One decoder per message keeps a multi-byte UTF-8 character that is
+                        // split across the 8192-byte buffer boundary whole.
+                        var chunk = new char[Encoding.UTF8.GetMaxCharCount(result.Count)];
+                        var charCount = decoder.GetChars(buffer, 0, result.Count, chunk, 0, result.EndOfMessage);
+                        messageBuilder.Append(chunk, 0, charCount);
                     }
                     else if (result.MessageType == System.Net.WebSockets.WebSocketMessageType.Close)
                     {

@@ -44,7 +44,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.DevTools
                         };
                         console.log('[MESSAGE_TO_APP]', JSON.stringify(msg));
                     } catch (e) {
-                        console.log('[MESSAGE_TO_APP]', String(data));
+                        console.log('[MESSAGE_TO_APP]', String(stringifiedJson));
                     }
                 };
             ";
@@ -55,9 +55,9 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.DevTools
 
         public static string ShowExitAuthModal(string message)
         {
-            // The message is placed inside single quotes in the script. The page must already
-            // define window.showExitAuthModal, or the second statement throws.
-            var js = $"console.log('{message}');" + "window.showExitAuthModal();";
+            // The message goes in as a JSON string literal, so quotes in it stay text. The page must
+            // already define window.showExitAuthModal, or the second statement throws.
+            var js = $"console.log({JsonSerializer.Serialize(message)});" + "window.showExitAuthModal();";
             return js;
         }
 

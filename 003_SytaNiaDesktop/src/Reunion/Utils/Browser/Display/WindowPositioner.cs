@@ -96,8 +96,8 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
                 }
             }
 
-            // If we can't determine, assume primary
-            return 0;
+            // On no monitor (minimized or off-screen): -1, so the window is moved
+            return -1;
         }
 
         /// <summary>

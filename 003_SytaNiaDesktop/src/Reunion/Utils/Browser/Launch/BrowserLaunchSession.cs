@@ -221,7 +221,7 @@ public class BrowserLaunchSession
                 }
                 // we have to trigger main phase backend side if dev tools is disabled
                 // otherwise warmly waiting for command
-                var startupCfg = phaseContext?.CurrentSession.StartupConfig;
+                var startupCfg = phaseContext?.CurrentSession?.StartupConfig;
                 // With DevTools disabled, the browser has no way to send "main", so the main phase
                 // is started here instead.
                 if (startupCfg?.DisableDevTools ?? false)

@@ -46,7 +46,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
             }
 
             if (queryParams.Count == 0)
-                return baseUrl;
+                return new Uri(baseUrl).AbsoluteUri;
 
             // A value that changes on every call makes each link different, so the browser does
             // not load a cached copy of the page.

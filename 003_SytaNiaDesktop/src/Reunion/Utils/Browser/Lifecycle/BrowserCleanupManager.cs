@@ -440,7 +440,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                     try
                     {
-                        var process = System.Diagnostics.Process.GetProcessById(pid);
+                        using var process = System.Diagnostics.Process.GetProcessById(pid);
 
                         // Double-check it's actually a browser process
                         var processName = process.ProcessName.ToLowerInvariant();
@@ -558,7 +558,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                 {
                     try
                     {
-                        var process = System.Diagnostics.Process.GetProcessById(pid);
+                        using var process = System.Diagnostics.Process.GetProcessById(pid);
                         var processName = process.ProcessName.ToLowerInvariant();
                         
                         // Safety: Only kill if it's a browser process
@@ -754,7 +754,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     // check and without waiting. This keeps it fast when the app is going down.
                     try
                     {
-                        var process = System.Diagnostics.Process.GetProcessById(pid);
+                        using var process = System.Diagnostics.Process.GetProcessById(pid);
                         process.Kill();
                         LogService.GetInstance().Log(MelriVik.Omni.Domain.DataModel.Base.Log.LogLevel.Info,
                             $"{LogPrefix}Emergency killed tracked: PID {pid}");
@@ -778,7 +778,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Lifecycle
                     {
                         try
                         {
-                            var process = System.Diagnostics.Process.GetProcessById(pid);
+                            using var process = System.Diagnostics.Process.GetProcessById(pid);
                             var processName = process.ProcessName.ToLowerInvariant();
                             
                             // Verify it's actually a browser process before killing

@@ -142,9 +142,9 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
             {
                 try
                 {
-                    // Only single quotes are escaped. The selector is placed inside a
+                    // Backslashes and single quotes are escaped. The selector is placed inside a
                     // single-quoted JS string literal.
-                    var script = $"document.querySelector('{selector.Replace("'", "\\'")}') !== null";
+                    var script = $"document.querySelector('{selector.Replace("\\", "\\\\").Replace("'", "\\'")}') !== null";
                     var result = await window.ExecuteScriptAsync(script);
                     // WebView2 returns the JSON text true or false. A null result, such as from a
                     // failed script, counts as not existing.
@@ -171,7 +171,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
             // Use JSON serialization for safer escaping
             value = JsonSerializer.Serialize(value);
             var script = @"
-            var elem = document.querySelector('" + selector.Replace("'", "\\'") + @"');
+            var elem = document.querySelector('" + selector.Replace("\\", "\\\\").Replace("'", "\\'") + @"');
             if (elem) {
             elem.setAttribute('autocomplete', 'off');
             elem.focus();
@@ -229,7 +229,7 @@ mutation.addedNodes.forEach(function(node) {
 
         public async Task<string> ClickElementAsync(string selector, bool showNotification = true)
         {
-            var escapedSelector = selector.Replace("'", "\\'");
+            var escapedSelector = selector.Replace("\\", "\\\\").Replace("'", "\\'");
             var script = $@"
    (function() {{
             try {{
@@ -331,11 +331,9 @@ mutation.addedNodes.forEach(function(node) {
             };
 
         /// <summary>
-        /// This starts out as the same object as DefaultEndStates, so calling ClearEndStates before
-        /// any ResetEndStates empties the defaults themselves. After that, later resets copy an
-        /// empty set.
+        /// This starts out as a copy of DefaultEndStates, so ClearEndStates never empties the defaults.
         /// </summary>
-        public static System.Collections.Generic.HashSet<PageState> EndStates = DefaultEndStates;
+        public static System.Collections.Generic.HashSet<PageState> EndStates = new System.Collections.Generic.HashSet<PageState>(DefaultEndStates);
 
         public static void ClearEndStates()
         {
@@ -418,6 +416,12 @@ mutation.addedNodes.forEach(function(node) {
                     authenticationStarted = true;
                     LogService.GetInstance().Log(LogLevel.Trace, BrowserRun.LogPrefix + "BrowserWebDetection: SAAS Auth detected");
                 }
+            }
+            else if (!root.ContainsInAny("ms-nav-auth-credentialtable-textboxholder") && !root.ContainsInAny("i0118"))
+            {
+                // The sign-in form has gone, so the auth flags clear and Authenticating can be reported.
+                WindowsAuthDetected = false;
+                SaasAuthDetected = false;
             }
 
             // Check BC state

@@ -80,10 +80,14 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 catch { }
 
                 // The user name and password are filled before the submit button is clicked.
-                // Element ids are passed without "#"; the helpers add it.
-                await WaitAndInsert(detector, cancellationToken, "UserName", config.UserName, true);
-                await WaitAndInsert(detector, cancellationToken, "Password", config.Password, true);
-                await WaitAndClick(detector, cancellationToken, "submitButton", true);
+                // Element ids are passed without "#"; the helpers add it. A field or button that is
+                // missing or never clickable fails the phase.
+                if (!await WaitAndInsert(detector, cancellationToken, "UserName", config.UserName, true) ||
+                    !await WaitAndInsert(detector, cancellationToken, "Password", config.Password, true) ||
+                    !await WaitAndClick(detector, cancellationToken, "submitButton", true))
+                {
+                    return PhaseResult.Failed("Windows Auth failed: login form not completed");
+                }
 
                 LogService.GetInstance().Log(LogLevel.Debug, BrowserRun.LogPrefix + "Authentication Complete");
 

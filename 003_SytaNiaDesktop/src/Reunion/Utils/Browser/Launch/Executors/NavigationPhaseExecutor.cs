@@ -156,6 +156,7 @@ public class NavigationPhaseExecutor
             Utilities.DetectionState.AddEndState(Utilities.PageState.PosReady, false);
 
             // Each attempt waits up to 60 seconds, polling every 200 ms.
+            var attemptStart = DateTime.UtcNow;
             var state = await detectionUtil.WaitForDetectionAsync(ctx.CancellationToken, 60000, 200);
 
             if (state.State == Utilities.PageState.Cancelled)
@@ -199,7 +200,9 @@ public class NavigationPhaseExecutor
             // For Windows Authentication: timeout is expected during authentication
             if (state.State == Utilities.PageState.Timeout && isWindowsAuthentication)
             {
-                if ((DateTime.UtcNow - startTime).TotalMilliseconds < AuthenticationTimeoutMs)
+                // A timed-out attempt itself lasts the whole window, so the window is checked at
+                // the attempt's start.
+                if ((attemptStart - startTime).TotalMilliseconds < AuthenticationTimeoutMs)
                 {
                     LogService.GetInstance().Log(LogLevel.Debug, $"{BrowserRun.LogPrefix}POS not ready yet, authentication may still be in progress, continuing to wait...", LogType.App, "");
                     // No pause is needed here because the timed-out detection has already waited.

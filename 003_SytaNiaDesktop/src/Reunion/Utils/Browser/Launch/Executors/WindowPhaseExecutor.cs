@@ -350,11 +350,12 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
                 var monitorWidth = monitorInfo.rcMonitor.Right - monitorInfo.rcMonitor.Left;
                 var monitorHeight = monitorInfo.rcMonitor.Bottom - monitorInfo.rcMonitor.Top;
 
-                // Check for shadow monitor (zero dimensions)
-                if (monitorWidth == 0 || monitorHeight == 0)
+                // Check for shadow monitor (zero dimensions or extreme coordinates, as in the validation step)
+                if (monitorWidth == 0 || monitorHeight == 0 ||
+                    Math.Abs(monitorInfo.rcMonitor.Left) > 20000 || Math.Abs(monitorInfo.rcMonitor.Top) > 20000)
                 {
                     LogService.GetInstance().Log(Log.LogLevel.Info,
-                        $"{BrowserRun.LogPrefix}WARNING: Cannot position window - monitor {config.MainWindowMonitorIndex} has zero dimensions (shadow/disconnected). Using primary monitor.");
+                        $"{BrowserRun.LogPrefix}WARNING: Cannot position window - monitor {config.MainWindowMonitorIndex} has zero dimensions or extreme coordinates (shadow/disconnected). Using primary monitor.");
                     await Task.Delay(500);
                     return PhaseResult.Successful();
                 }

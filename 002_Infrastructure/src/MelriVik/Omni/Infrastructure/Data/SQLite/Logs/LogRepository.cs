@@ -59,10 +59,17 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Logs
             command.ExecuteNonQuery();
         }
 
-        public void DeleteAll()
+        public void DeleteAll(LogLevel level, LogType type)
         {
             using var connection = new Connection();
-            ExecuteNonQuery(connection, new Statement("LOGTABLE", Statement.StatementType.Delete));
+            using var command = connection.CreateCommand(
+                "delete from LOGTABLE where (@LOGLEVEL = @ALLLEVELS or LOGLEVEL = @LOGLEVEL) " +
+                "and (@LOGTYPE = @ALLTYPES or LOGTYPE = @LOGTYPE)");
+            command.Parameters.AddWithValue("@LOGLEVEL", (int)level);
+            command.Parameters.AddWithValue("@ALLLEVELS", (int)LogLevel.All);
+            command.Parameters.AddWithValue("@LOGTYPE", (int)type);
+            command.Parameters.AddWithValue("@ALLTYPES", (int)LogType.All);
+            command.ExecuteNonQuery();
         }
     }
 }

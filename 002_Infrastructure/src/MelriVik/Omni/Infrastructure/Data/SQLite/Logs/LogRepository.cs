@@ -40,13 +40,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Logs
         public List<Log> Get(LogLevel level, LogType type)
         {
             using var connection = new Connection();
-            using var command = connection.CreateCommand(
-                "select * from LOGTABLE where (@LOGLEVEL = @ALLLEVELS or LOGLEVEL = @LOGLEVEL) " +
-                "and (@LOGTYPE = @ALLTYPES or LOGTYPE = @LOGTYPE) order by ID desc");
-            command.Parameters.AddWithValue("@LOGLEVEL", (int)level);
-            command.Parameters.AddWithValue("@ALLLEVELS", (int)LogLevel.All);
-            command.Parameters.AddWithValue("@LOGTYPE", (int)type);
-            command.Parameters.AddWithValue("@ALLTYPES", (int)LogType.All);
+            using var command = FilterCommand(connection, "select * from LOGTABLE", level, type, " order by ID desc");
             return GetList(connection, command, Populate);
         }
 
@@ -62,14 +56,20 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Logs
         public void DeleteAll(LogLevel level, LogType type)
         {
             using var connection = new Connection();
-            using var command = connection.CreateCommand(
-                "delete from LOGTABLE where (@LOGLEVEL = @ALLLEVELS or LOGLEVEL = @LOGLEVEL) " +
-                "and (@LOGTYPE = @ALLTYPES or LOGTYPE = @LOGTYPE)");
+            using var command = FilterCommand(connection, "delete from LOGTABLE", level, type);
+            command.ExecuteNonQuery();
+        }
+
+        /// <summary>The statement limited to one level and one type; All matches every level or type.</summary>
+        private static SqliteCommand FilterCommand(Connection connection, string statement, LogLevel level, LogType type, string suffix = "")
+        {
+            var command = connection.CreateCommand(statement +
+                " where (@LOGLEVEL = @ALLLEVELS or LOGLEVEL = @LOGLEVEL) and (@LOGTYPE = @ALLTYPES or LOGTYPE = @LOGTYPE)" + suffix);
             command.Parameters.AddWithValue("@LOGLEVEL", (int)level);
             command.Parameters.AddWithValue("@ALLLEVELS", (int)LogLevel.All);
             command.Parameters.AddWithValue("@LOGTYPE", (int)type);
             command.Parameters.AddWithValue("@ALLTYPES", (int)LogType.All);
-            command.ExecuteNonQuery();
+            return command;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
         {
             // ID is read with a direct string cast, so a NULL ID throws here instead of becoming
             // an empty string. Text columns read through ToString() turn NULL into "".
-            SettingsConfig config = new SettingsConfig((string)dr["ID"])
+            return new SettingsConfig((string)dr["ID"])
                                     {
                                         Description = dr["Description"].ToString(),
                                         FolderId = dr["FolderId"].ToString(),
@@ -109,7 +109,6 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
 
                                         BrowserType = (BrowserType)dr.GetInt32(dr.GetOrdinal("BrowserType"))
                                     };
-            return config;
         }
 
         /// <summary>
@@ -236,7 +235,7 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
         /// <summary>
         /// Removes the profile whose ID equals the given value. An unknown ID changes nothing.
         /// </summary>
-        public void DeletedById(Connection connection, string id)
+        public void DeleteById(Connection connection, string id)
         {
             DeleteRecord(connection, TableName, "ID", id);
         }

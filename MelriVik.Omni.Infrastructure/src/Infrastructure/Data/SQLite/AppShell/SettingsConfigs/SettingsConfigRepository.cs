@@ -221,7 +221,7 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
 
 
         /// <summary>
-        /// Removes a single entry through the provider's DeletedById. Any failure is reported as
+        /// Removes a single entry through the provider's DeleteById. Any failure is reported as
         /// ErrorDeletingSettingsConfig.
         /// </summary>
         public void Delete(string id)
@@ -232,7 +232,7 @@ namespace Infrastructure.Data.SQLite.AppShell.SettingsConfigs
                 using (Connection conn = new Connection())
                 {
                     var provider = new SettingsConfigProvider();
-                    provider.DeletedById(conn, id);
+                    provider.DeleteById(conn, id);
                 }
             }
             catch (Exception e)

@@ -19,18 +19,17 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.AppShell.SystemSettings
         /// table does not matter, but the names must match the schema in
         /// SystemSettingsRepository.CreateTable.
         /// </summary>
-        private static SystemSetting SettingsConfigPopulator(IDataReader dr)
+        private static SystemSetting SystemSettingPopulator(IDataReader dr)
         {
             // Value is nullable in the schema. A NULL comes back as DBNull, whose ToString() is an
             // empty string, so a saved null Value reads back as "" and never as null. Type is
             // declared NOT NULL, which keeps GetInt32 from failing on it.
-            SystemSetting setting = new SystemSetting
+            return new SystemSetting
                                     {
                                         Key = dr["SettingKey"].ToString(),
                                         Type = (SystemSettingType)dr.GetInt32(dr.GetOrdinal("Type")),
                                         Value = dr["Value"].ToString()
                                     };
-            return setting;
         }
 
         /// <summary>
@@ -51,11 +50,11 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.AppShell.SystemSettings
         /// Looks up one setting by key and returns null when no row matches. SettingKey is declared
         /// COLLATE NOCASE, so "Theme" and "theme" find the same row.
         /// </summary>
-        public SystemSetting Get(Connection connection, string id)
+        public SystemSetting Get(Connection connection, string key)
         {
             using SqliteCommand dbcmd = connection.CreateCommand(@"select * from SYSTEMSETTINGS where SettingKey=@SettingKey");
-            dbcmd.Parameters.Add(new SqliteParameter("@SettingKey", SqliteType.Text) { Value = id });
-            List<SystemSetting> list = GetList<SystemSetting>(connection, dbcmd, SettingsConfigPopulator);
+            dbcmd.Parameters.Add(new SqliteParameter("@SettingKey", SqliteType.Text) { Value = key });
+            List<SystemSetting> list = GetList<SystemSetting>(connection, dbcmd, SystemSettingPopulator);
             // The key is the primary key, so at most one row can match. Taking the first row only
             // guards the empty case.
             return list.Count > 0 ? list[0] : null;
@@ -68,15 +67,15 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.AppShell.SystemSettings
         public List<SystemSetting> GetAll(Connection connection)
         {
             using SqliteCommand dbcmd = connection.CreateCommand("select * from SYSTEMSETTINGS");
-            return GetList<SystemSetting>(connection, dbcmd, SettingsConfigPopulator);
+            return GetList<SystemSetting>(connection, dbcmd, SystemSettingPopulator);
         }
 
         /// <summary>
         /// Deletes by SettingKey. A key with no matching row leaves the table unchanged.
         /// </summary>
-        public void DeletedById(Connection connection, string id)
+        public void DeleteById(Connection connection, string key)
         {
-            DeleteRecord(connection, TableName, "SettingKey", id);
+            DeleteRecord(connection, TableName, "SettingKey", key);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.AppShell.SystemSettings
 		    {
 		        using var conn = new Connection();
 		        var provider = new SystemSettingsProvider();
-		        provider.DeletedById(conn, key);
+		        provider.DeleteById(conn, key);
 		    }
 		    catch (Exception ex)
 		    {

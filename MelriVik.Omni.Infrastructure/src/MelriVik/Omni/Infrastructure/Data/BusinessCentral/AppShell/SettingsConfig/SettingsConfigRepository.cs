@@ -15,7 +15,7 @@ namespace MelriVik.Omni.Infrastructure.Data.BusinessCentral.AppShell.SettingsCon
             Thread.Sleep(3000);
             // Each call builds a new list holding exactly one entry, so changes made by a caller
             // never carry over to the next call.
-            var configs = new List<SettingsConfigEntry>()
+            return new List<SettingsConfigEntry>()
             {
                 new SettingsConfigEntry
                 {
@@ -24,8 +24,6 @@ namespace MelriVik.Omni.Infrastructure.Data.BusinessCentral.AppShell.SettingsCon
                     HexColor = "#004a87"
                 }
             };
-
-            return configs;
         }
 
         public void Save(SettingsConfigEntry config)=>throw new NotImplementedException();

@@ -18,10 +18,10 @@ public class PosApi
         => $"{SytaNiaWebPOS}.onScannerData('{DeviceId}', {javascriptEventObject});";
 
     public static string OnDrawerOpened() =>
-        "window.SytaNiaWebPOS.onDrawerOpened('" + DrawerId + "');";
+        SytaNiaWebPOS + ".onDrawerOpened('" + DrawerId + "');";
 
     public static string OnDrawerClosed() =>
-         "window.SytaNiaWebPOS.onDrawerClosed('" + DrawerId + "');";
+         SytaNiaWebPOS + ".onDrawerClosed('" + DrawerId + "');";
 
     /// <summary>
     /// Returns the JSON reply for a shell call, for example {"res":true,"msg":null} when called

@@ -2,11 +2,11 @@ namespace Domain.DataModel.AppShell.NavObjects;
 
 public enum RequestType
 {
-    Unknown = 0, // Unknown = 0
-    Purchase = 1, // Purchase = 1
-    Refund = 2, // Refund = 2
-    Void = 3, // Void = 3
-    OfflinePurchase = 4 // OfflinePurchase = 4
+    Unknown = 0,
+    Purchase = 1,
+    Refund = 2,
+    Void = 3,
+    OfflinePurchase = 4
 }
 
 /// <summary>

@@ -90,20 +90,20 @@ public class AuthorizationStatusConverter: JsonConverter
 /// </summary>
 public enum DeviceTypes
 {
-    DallasKey = 0, // DallasKey = 0
-    LineDisplay = 1, // LineDisplay = 1
-    Drawer = 2, // Drawer = 2
-    KeyLock = 3, // KeyLock = 3
-    MSR = 4, // MSR = 4
-    Printer = 5, // Printer = 5
-    Scanner = 6, // Scanner = 6
-    Scale = 7, // Scale = 7
-    ToneIndicator = 8, // ToneIndicator = 8
-    SerialDevice = 9, // SerialDevice = 9
-    EFT = 10, // EFT = 10
-    Forecourt = 11, // Forecourt = 11
-    DualDisplay = 12, // DualDisplay = 12
-    None = 13 // None = 13
+    DallasKey = 0,
+    LineDisplay = 1,
+    Drawer = 2,
+    KeyLock = 3,
+    MSR = 4,
+    Printer = 5,
+    Scanner = 6,
+    Scale = 7,
+    ToneIndicator = 8,
+    SerialDevice = 9,
+    EFT = 10,
+    Forecourt = 11,
+    DualDisplay = 12,
+    None = 13
 }
 
 public enum EFTVerificationMethod

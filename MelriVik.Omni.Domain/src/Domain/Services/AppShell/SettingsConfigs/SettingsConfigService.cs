@@ -57,22 +57,22 @@ public class SettingsConfigService : ISettingsConfigService
     /// </summary>
     private SettingsConfig Get(string id)
     {
-        var s = repo.Get(id);
+        var config = repo.Get(id);
         if (securityService != null)
         {
-            s = securityService.DecryptConfig(s);
+            config = securityService.DecryptConfig(config);
         }
-        return s;
+        return config;
     }
 
     private List<SettingsConfig> GetAll()
     {
-        var s = repo.GetAll();
+        var configs = repo.GetAll();
         if (securityService != null)
         {
-            s = securityService.DecryptConfigs(s);
+            configs = securityService.DecryptConfigs(configs);
         }
-        return s;
+        return configs;
     }
 
     private void Delete(string id) =>

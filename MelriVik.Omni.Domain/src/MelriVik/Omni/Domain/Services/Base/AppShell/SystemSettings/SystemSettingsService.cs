@@ -29,12 +29,12 @@ namespace MelriVik.Omni.Domain.Services.Base.AppShell.SystemSettings
         {
             try
             {
-                var r = systemSettingsRepository.GetSystemSetting(key);
-                if (r != null && r.Type == SystemSettingType.DateTime)
+                var setting = systemSettingsRepository.GetSystemSetting(key);
+                if (setting != null && setting.Type == SystemSettingType.DateTime)
                 {
                     // The value holds DateTime ticks, so Kind is not kept and the result comes
                     // back as Unspecified.
-                    return new DateTime(long.Parse(r.Value));
+                    return new DateTime(long.Parse(setting.Value));
                 }
             }
             catch (Exception ex)
@@ -50,7 +50,7 @@ namespace MelriVik.Omni.Domain.Services.Base.AppShell.SystemSettings
             {
                 // Stored as ticks, e.g. 2000-01-01 00:00 becomes "630822816000000000", matching
                 // what GetDateTime parses.
-                var r = new SystemSetting
+                var setting = new SystemSetting
                 {
                     Key = key,
                     Type = SystemSettingType.DateTime,
@@ -58,7 +58,7 @@ namespace MelriVik.Omni.Domain.Services.Base.AppShell.SystemSettings
                 };
                 // The bool result of SaveSystemSetting is ignored; only a thrown exception is
                 // logged.
-                systemSettingsRepository.SaveSystemSetting(r);
+                systemSettingsRepository.SaveSystemSetting(setting);
             }
             catch (Exception ex)
             {

@@ -12,7 +12,7 @@ namespace SytaNia.Desktop.Reunion.Pages
         /// <summary>
         /// Delay between status checks, in milliseconds.
         /// </summary>
-        public const int CheckInterval = 1000;  // em ms
+        public const int CheckInterval = 1000;
 
         public static List<ServiceConnection> ServiceConnections { get; set; } = new List<ServiceConnection>();
 
@@ -20,8 +20,8 @@ namespace SytaNia.Desktop.Reunion.Pages
         {
             // Keeps the first set of connections so repeated checks do not add duplicates.
             if (ServiceConnections.Count > 0) return;
-            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.HardwareStation, settingsConfig.HardwareStationComputer, int.TryParse(settingsConfig.HardwareStationPort, out var HardwareStationPort) ? HardwareStationPort : 0));
-            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.ServiceTier, settingsConfig.ServiceTierComputer, int.TryParse(settingsConfig.ServiceTierPort, out var ServiceTierPort) ? ServiceTierPort : 0));
+            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.HardwareStation, settingsConfig.HardwareStationComputer, int.TryParse(settingsConfig.HardwareStationPort, out var hardwareStationPort) ? hardwareStationPort : 0));
+            ServiceConnections.Add(new ServiceConnection(ServiceToCheck.ServiceTier, settingsConfig.ServiceTierComputer, int.TryParse(settingsConfig.ServiceTierPort, out var serviceTierPort) ? serviceTierPort : 0));
         }
 
         public static void Clear()

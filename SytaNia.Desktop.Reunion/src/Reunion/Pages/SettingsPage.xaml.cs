@@ -441,7 +441,7 @@ public sealed partial class SettingsPage
         StrongReferenceMessenger.Default.Send(new DualDisplayFullScreenMessage(fullScreen));
     }
 
-    private void AllowToToggleFullSCreen_OnChecked(object sender, RoutedEventArgs e)
+    private void AllowToToggleFullScreen_OnChecked(object sender, RoutedEventArgs e)
     {
         Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("AllowToggleFullScreen", true);
     }

@@ -295,18 +295,18 @@ namespace SytaNia.Desktop.Reunion.Pages
 			}
 		}
 
-		private bool closingPosDiabled;
-		public bool ClosingPosDiabled
+		private bool closingPosDisabled;
+		public bool ClosingPosDisabled
 		{
-			get => closingPosDiabled;
+			get => closingPosDisabled;
 			set
 			{
-				closingPosDiabled = value;
-				NotifyPropertyChanged("ClosingPosDiabled");
+				closingPosDisabled = value;
+				NotifyPropertyChanged("ClosingPosDisabled");
 
 				// The value is persisted on every set, including the initial load in the
 				// constructor.
-				Utils.Utils.SettingsUtils.SetBool("ClosePosDiabled", value);
+				Utils.Utils.SettingsUtils.SetBool(Utils.Utils.SettingsUtils.ClosePosDisabled, value);
 			}
 		}
 
@@ -447,11 +447,11 @@ namespace SytaNia.Desktop.Reunion.Pages
 				};
 			}
 
-			// App settings are loaded before ClosingPosDiabled is restored. The folder and backup
+			// App settings are loaded before ClosingPosDisabled is restored. The folder and backup
 			// lists start empty so that bindings never see null.
 			AppSettings = ImportExportUtil.GetInstance().LoadAppSettings();
 			configService = App.ServiceProvider.GetService<ISettingsConfigService>();
-			ClosingPosDiabled = Utils.Utils.SettingsUtils.GetBool("ClosePosDiabled", false);
+			ClosingPosDisabled = Utils.Utils.SettingsUtils.GetBool(Utils.Utils.SettingsUtils.ClosePosDisabled, false);
 
 			FolderConfigs = new ObservableCollection<SettingsConfig>();
 			BackupConfigs = new ObservableCollection<SettingsConfig>();
@@ -855,8 +855,8 @@ namespace SytaNia.Desktop.Reunion.Pages
 			var error =0;
 			try
 			{
-				var p = new Process {StartInfo = {FileName = config.Url, Arguments = config.Parameters}};
-				p.Start();
+				var executableProcess = new Process {StartInfo = {FileName = config.Url, Arguments = config.Parameters}};
+				executableProcess.Start();
 			}
 			catch (System.ComponentModel.Win32Exception)
 			{
@@ -874,8 +874,8 @@ namespace SytaNia.Desktop.Reunion.Pages
 					var nonSelfElevatedError = 0;
 					try
 					{
-						var p = new Process {StartInfo = {FileName = config.Url, Arguments = config.Parameters, UseShellExecute = true, Verb = "runas"}};
-						p.Start();
+						var adminProcess = new Process {StartInfo = {FileName = config.Url, Arguments = config.Parameters, UseShellExecute = true, Verb = "runas"}};
+						adminProcess.Start();
 					}
 					catch (Exception)
 					{
@@ -884,15 +884,15 @@ namespace SytaNia.Desktop.Reunion.Pages
 
 					if (nonSelfElevatedError == 1)
 					{
-						var Dialog = new MessageDialog(string.Format(resourceLoader.GetString("DorroRen_CantOpenApplication"), config.Description));
-						((App)Application.Current).MainWindow.InitializeWithWindow(Dialog);
-						await Dialog.ShowAsync();
+						var elevatedErrorDialog = new MessageDialog(string.Format(resourceLoader.GetString("DorroRen_CantOpenApplication"), config.Description));
+						((App)Application.Current).MainWindow.InitializeWithWindow(elevatedErrorDialog);
+						await elevatedErrorDialog.ShowAsync();
 					}
 					break;
 				case 2:
-					var Dialog2 = new MessageDialog(string.Format(resourceLoader.GetString("DorroRen_CantOpenApplication"), config.Description));
-					((App)Application.Current).MainWindow.InitializeWithWindow(Dialog2);
-					await Dialog2.ShowAsync();
+					var errorDialog = new MessageDialog(string.Format(resourceLoader.GetString("DorroRen_CantOpenApplication"), config.Description));
+					((App)Application.Current).MainWindow.InitializeWithWindow(errorDialog);
+					await errorDialog.ShowAsync();
 					break;
 				default:
 					break;

@@ -820,7 +820,7 @@ namespace SytaNia.Desktop.Reunion.SytaNia_Desktop_Reunion_XamlTypeInfo
                         xamlUserType79.AddMemberName("ConfigTypes");
                         xamlUserType79.AddMemberName("DevToolsBehaviors");
                         xamlUserType79.AddMemberName("BrowserTypes");
-                        xamlUserType79.AddMemberName("ClosingPosDiabled");
+                        xamlUserType79.AddMemberName("ClosingPosDisabled");
                         xamlUserType79.AddMemberName("SelectedSettingsConfigType");
                         xamlUserType79.AddMemberName("CopyExistingConfig");
                         xamlUserType79.AddMemberName("ConfigToCopy");

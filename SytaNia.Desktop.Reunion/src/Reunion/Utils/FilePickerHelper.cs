@@ -42,8 +42,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 }
 
                 // Display the filepicker
-                var retVal = await openPicker.PickSingleFileAsync();
-                return retVal;
+                return await openPicker.PickSingleFileAsync();
             }
             catch (COMException e)
             {

@@ -284,7 +284,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                     CrossSettings.Current.AddOrUpdateValue("RequireAuthenticationKey", true);
                 }
             }
-            AppSettings appSettings = new()
+            return new AppSettings
             {
                 AutoUpdate = CrossSettings.Current.GetValueOrDefault("AutoUpdateKey", false),
                 AutoUpdatePath = CrossSettings.Current.GetValueOrDefault("AutoUpdatePathKey", string.Empty),
@@ -313,8 +313,6 @@ namespace SytaNia.Desktop.Reunion.Utils
                 AppInsightsSendUsage = CrossSettings.Current.GetValueOrDefault("AppInsightsSendUsageKey", true),
                 AppInsightsSendExceptions = CrossSettings.Current.GetValueOrDefault("AppInsightsSendExceptionsKey", true)
             };
-
-            return appSettings;
         }
 
         /// <summary>

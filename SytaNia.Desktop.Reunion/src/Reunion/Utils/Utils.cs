@@ -37,13 +37,12 @@ namespace SytaNia.Desktop.Reunion.Utils
             public const string UsernameKey = "UsernameKey";
             public const string PasswordKey = "PasswordKey";
 
-            public const string ClosePosDiabled = "ClosePosDiabled";
+            public const string ClosePosDisabled = "ClosePosDiabled";
             public const string SelectedPrinterKey = "SelectedPrinterKey";
 
             public static string GetString(string key, string defaultValue = "")
             {
-                var value = CrossSettings.Current.GetValueOrDefault(key, defaultValue);
-                return value;
+                return CrossSettings.Current.GetValueOrDefault(key, defaultValue);
             }
 
             public static bool SetString(string key, string value)
@@ -53,8 +52,7 @@ namespace SytaNia.Desktop.Reunion.Utils
 
             public static int GetInteger(string key, int defaultValue = 0)
             {
-                var value = CrossSettings.Current.GetValueOrDefault(key, defaultValue);
-                return value;
+                return CrossSettings.Current.GetValueOrDefault(key, defaultValue);
             }
 
             public static bool SetInteger(string key, int value)

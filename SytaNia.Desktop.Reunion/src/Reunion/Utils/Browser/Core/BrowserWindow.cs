@@ -154,8 +154,7 @@ public class BrowserWindow
             // Fallback: Use native Windows API to maximize the window
             if (NativeWindow.HasValue && NativeWindow.Value.Handle != IntPtr.Zero)
             {
-                const int SW_MAXIMIZE = 3;
-                bool result = Display.NativeMethods.ShowWindow(NativeWindow.Value.Handle, SW_MAXIMIZE);
+                bool result = Display.NativeMethods.ShowWindow(NativeWindow.Value.Handle, Display.NativeMethods.SW_MAXIMIZE);
 
                 if (result)
                 {

@@ -129,16 +129,15 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
                 // Give the window a moment to settle after move
                 await Task.Delay(200);
 
-                // Maximize using native Windows API (ShowWindow SW_MAXIMIZE = 3)
+                // Maximize using native Windows API (ShowWindow SW_MAXIMIZE)
                 // This is the most reliable way to maximize, especially for cross-monitor moves
                 if (window.NativeWindow.HasValue)
                 {
                     LogService.GetInstance().Log(LogLevel.Debug,
                         $"{BrowserRun.LogPrefix}Maximizing window using native Windows API");
 
-                    // 3 is SW_MAXIMIZE. The window is maximized on whatever monitor it currently
-                    // occupies.
-                    NativeMethods.ShowWindow(window.NativeWindow.Value.Handle, 3);
+                    // The window is maximized on whatever monitor it currently occupies.
+                    NativeMethods.ShowWindow(window.NativeWindow.Value.Handle, NativeMethods.SW_MAXIMIZE);
                 }
 
                 LogService.GetInstance().Log(LogLevel.Debug,
@@ -431,7 +430,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Display
                     {
                         LogService.GetInstance().Log(LogLevel.Warning,
                             BrowserRun.LogPrefix + "No DevTools connection - falling back to maximize");
-                        fullscreenSuccess = NativeMethods.ShowWindow(dualWindow.Value.Handle, 3);
+                        fullscreenSuccess = NativeMethods.ShowWindow(dualWindow.Value.Handle, NativeMethods.SW_MAXIMIZE);
                         LogService.GetInstance().Log(LogLevel.Debug,
                             $"{BrowserRun.LogPrefix}ShowWindow(SW_MAXIMIZE) result: {fullscreenSuccess}");
                     }

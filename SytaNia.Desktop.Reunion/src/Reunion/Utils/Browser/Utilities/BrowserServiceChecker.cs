@@ -63,8 +63,8 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Utilities
             try
             {
                 // Create service connections
-                _hardwareStation = new ServiceConnection(ServiceToCheck.HardwareStation, _config.HardwareStationComputer, int.TryParse(_config.HardwareStationPort, out var HardwareStationPort) ? HardwareStationPort : 0);
-                _serviceTier = new ServiceConnection(ServiceToCheck.ServiceTier, _config.ServiceTierComputer, int.TryParse(_config.ServiceTierPort, out var ServiceTierPort) ? ServiceTierPort : 0);
+                _hardwareStation = new ServiceConnection(ServiceToCheck.HardwareStation, _config.HardwareStationComputer, int.TryParse(_config.HardwareStationPort, out var hardwareStationPort) ? hardwareStationPort : 0);
+                _serviceTier = new ServiceConnection(ServiceToCheck.ServiceTier, _config.ServiceTierComputer, int.TryParse(_config.ServiceTierPort, out var serviceTierPort) ? serviceTierPort : 0);
 
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Service Checker: Starting service checks (HW Station: {_hardwareStation.IsValid}, Service Tier: {_serviceTier.IsValid})");
 

@@ -36,9 +36,9 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch.Executors
         /// </summary>
         public async Task<PhaseResult> GetDevtoolsConnectionAsync()
         {
-            var r = await GetDevToolsHandleAsync(ctx.CancellationToken);
+            var result = await GetDevToolsHandleAsync(ctx.CancellationToken);
 
-            if (!r.Success){
+            if (!result.Success){
                 return PhaseResult.Failed("No devtools");
             }
 

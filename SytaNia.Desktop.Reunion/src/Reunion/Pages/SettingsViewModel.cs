@@ -779,7 +779,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 					{
 						// This stored setting is removed before the import from the chosen file
 						// runs.
-						App.ServiceProvider.GetService<ISystemSettingsService>().DeleteSystemSetting("SettingsFileLastUpdatedKey");
+						App.ServiceProvider.GetService<ISystemSettingsService>().DeleteSystemSetting(ISystemSettingsService.SettingsFileLastUpdatedKey);
 						ImportExportUtil.GetInstance().SaveAppSettings(AppSettings, ImportExportUtil.ConfigSource.Manual);
 						await ImportExportUtil.GetInstance().ImportConfig(file.Path, ImportExportUtil.ConfigSource.AutoUpdate);
 						selectedConfig = null;

@@ -101,7 +101,7 @@ namespace SytaNia.Desktop.Reunion.Utils
 
             var _systemSettingsService = App.ServiceProvider.GetService<ISystemSettingsService>();
             var fileAttr = await file.GetBasicPropertiesAsync();
-            var lastUpdatedTime = _systemSettingsService!.GetDateTime("SettingsFileLastUpdatedKey", DateTime.MinValue);
+            var lastUpdatedTime = _systemSettingsService!.GetDateTime(ISystemSettingsService.SettingsFileLastUpdatedKey, DateTime.MinValue);
 
             // Files not modified since the stored timestamp are skipped. With no stored value the
             // default is DateTime.MinValue, so the first import of any file always runs. The
@@ -132,7 +132,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 // old-format file is re-imported on every automatic run.
                 if (configSource != ConfigSource.Manual)
                 {
-                    _systemSettingsService.SaveDateTime("SettingsFileLastUpdatedKey", fileAttr!.DateModified.DateTime);
+                    _systemSettingsService.SaveDateTime(ISystemSettingsService.SettingsFileLastUpdatedKey, fileAttr!.DateModified.DateTime);
                 }
             }
             catch (Exception)

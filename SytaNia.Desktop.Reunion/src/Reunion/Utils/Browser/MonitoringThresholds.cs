@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SytaNia.Desktop.Reunion.Utils.Browser.Configuration;
 using SytaNia.Desktop.Reunion.Utils.Browser.Launch;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 
@@ -71,7 +72,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser
             {
                 // Only switches with the monitoring prefix are collected; all other arguments are
                 // ignored.
-                if (arg.StartsWith("--melrivik-mon-", StringComparison.OrdinalIgnoreCase))
+                if (arg.StartsWith(BrowserCommandLineFlags.MonitorPrefix, StringComparison.OrdinalIgnoreCase))
                 {
                     // Splitting into at most two parts keeps any further '=' in the value, e.g.
                     // "--melrivik-mon-x=a=b" gives key "--melrivik-mon-x" and value "a=b".
@@ -86,41 +87,41 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser
                 }
             }
 
-            // Trimming the trailing '=' turns the literal into the same bare key form that the
+            // Trimming the trailing '=' turns the flag into the same bare key form that the
             // split produces.
-            if (dict.TryGetValue("--melrivik-mon-browser-mem=".TrimEnd('='), out var memStr) && double.TryParse(memStr, out var memVal))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorBrowserMemory.TrimEnd('='), out var memStr) && double.TryParse(memStr, out var memVal))
             {
                 thresholds.MemoryThresholdMB = memVal;
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Memory threshold set to {memVal}MB", LogType.App);
             }
 
-            if (dict.TryGetValue("--melrivik-mon-browser-cpu=".TrimEnd('='), out var cpuStr) && double.TryParse(cpuStr, out var cpuVal))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorBrowserCpu.TrimEnd('='), out var cpuStr) && double.TryParse(cpuStr, out var cpuVal))
             {
                 thresholds.CpuThresholdPercent = cpuVal;
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: CPU threshold set to {cpuVal}%", LogType.App);
             }
 
             // int.TryParse rejects fractions, so "1500.5" leaves the DOM threshold at 0.
-            if (dict.TryGetValue("--melrivik-mon-browser-dom", out var domStr) && int.TryParse(domStr, out var domVal))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorBrowserDom, out var domStr) && int.TryParse(domStr, out var domVal))
             {
                 thresholds.DomNodesThreshold = domVal;
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: DOM nodes threshold set to {domVal}", LogType.App);
             }
 
-            if (dict.TryGetValue("--melrivik-mon-browser-jsheap", out var jsHeapStr) && double.TryParse(jsHeapStr, out var jsHeapVal))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorBrowserJsHeap, out var jsHeapStr) && double.TryParse(jsHeapStr, out var jsHeapVal))
             {
                 thresholds.JsHeapThresholdMB = jsHeapVal;
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: JS Heap threshold set to {jsHeapVal}MB", LogType.App);
             }
 
-            if (dict.TryGetValue("--melrivik-mon-browser-threads", out var threadStr) && int.TryParse(threadStr, out var threadVal))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorBrowserThreads, out var threadStr) && int.TryParse(threadStr, out var threadVal))
             {
                 thresholds.ThreadCountThreshold = threadVal;
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Thread count threshold set to {threadVal}", LogType.App);
             }
 
             // The value is not range-checked; 0 or a negative number is stored as given.
-            if (dict.TryGetValue("--melrivik-mon-health-check", out var healthStr) && int.TryParse(healthStr, out var healthVal))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorHealthCheck, out var healthStr) && int.TryParse(healthStr, out var healthVal))
             {
                 thresholds.PeriodicHealthCheckMinutes = healthVal;
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Health check interval set to {healthVal} minutes", LogType.App);
@@ -128,13 +129,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser
 
             // Any value other than "true" (case-insensitive), such as "1" or "yes", sets the flag
             // to false, and the result is still logged.
-            if (dict.TryGetValue("--melrivik-mon-detailed", out var detailedStr))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorDetailed, out var detailedStr))
             {
                 thresholds.EnableDetailedLogging = detailedStr.Equals("true", StringComparison.OrdinalIgnoreCase);
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Detailed logging {(thresholds.EnableDetailedLogging ? "enabled" : "disabled")}", LogType.App);
             }
 
-            if (dict.TryGetValue("--melrivik-mon-notify", out var notifyStr))
+            if (dict.TryGetValue(BrowserCommandLineFlags.MonitorNotify, out var notifyStr))
             {
                 thresholds.ShowBrowserNotifications = notifyStr.Equals("true", StringComparison.OrdinalIgnoreCase);
                 LogService.GetInstance().Log(LogLevel.Info, $"{BrowserRun.LogPrefix}Monitoring: Browser notifications {(thresholds.ShowBrowserNotifications ? "enabled" : "disabled")}", LogType.App);

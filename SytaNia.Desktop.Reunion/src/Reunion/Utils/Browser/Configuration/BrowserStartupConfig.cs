@@ -89,8 +89,8 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
             browserConfig.BrowserExecutablePath = DetectBrowserPath(webView2Args, browserConfig.BrowserType);
             browserConfig.NeedsAuthentication = DetectAuthentication(conf);
 
-            bool hasMainParameter = BrowserCommandLineFlags.Contains(webView2Args, "--melrivik-main=");
-            bool hasDualParameter = BrowserCommandLineFlags.Contains(webView2Args, "--melrivik-dual=");
+            bool hasMainParameter = BrowserCommandLineFlags.Contains(webView2Args, BrowserCommandLineFlags.MainDisplay);
+            bool hasDualParameter = BrowserCommandLineFlags.Contains(webView2Args, BrowserCommandLineFlags.DualDisplay);
 
             browserConfig.MainDisplayIndex = DetectMainDisplayIndex(webView2Args);
             browserConfig.SecondaryDisplayIndex = DetectSecondaryDisplayIndex(webView2Args);
@@ -122,8 +122,8 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
             browserConfig.AutoRestorePosition = DetectAutoRestorePosition(webView2Args);
             browserConfig.AutoRestoreMaximize = DetectAutoRestoreMaximize(webView2Args);
 
-            browserConfig.DisableDevTools = BrowserCommandLineFlags.Contains(webView2Args, "--melrivik-disable-devtools");
-            browserConfig.DisablePosDetection = BrowserCommandLineFlags.Contains(webView2Args, "--melrivik-disable-pos-detection");
+            browserConfig.DisableDevTools = BrowserCommandLineFlags.Contains(webView2Args, BrowserCommandLineFlags.DisableDevTools);
+            browserConfig.DisablePosDetection = BrowserCommandLineFlags.Contains(webView2Args, BrowserCommandLineFlags.DisablePosDetection);
 
             browserConfig.Localization = BrowserLocalization.GetLocalization(conf, null);
             browserConfig.Styles = BrowserLocalization.GetStyles(appSettings);
@@ -171,10 +171,10 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
         /// </summary>
         public static BrowserType DetectBrowser(string args, BrowserType fallback)
         {
-            if (BrowserCommandLineFlags.Contains(args, "--melrivik-edge"))
+            if (BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.Edge))
                 return BrowserType.Edge;
 
-            if (BrowserCommandLineFlags.Contains(args, "--melrivik-chrome"))
+            if (BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.Chrome))
                 return BrowserType.Chrome;
 
             return fallback;
@@ -191,7 +191,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
                 return null;
 
             // Any type other than Edge is treated as Chrome here.
-            string paramName = browserType == BrowserType.Edge ? "--melrivik-edge" : "--melrivik-chrome";
+            string paramName = browserType == BrowserType.Edge ? BrowserCommandLineFlags.Edge : BrowserCommandLineFlags.Chrome;
             string defaultPath = browserType == BrowserType.Edge ? DefaultEdgePath : DefaultChromePath;
 
             if (!BrowserCommandLineFlags.Contains(args, paramName))
@@ -214,13 +214,13 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
         /// </summary>
         public static int DetectMainDisplayIndex(string args)
         {
-            return BrowserCommandLineFlags.ExtractIntegerValue(args, "--melrivik-main=") ?? DefaultMainDisplayIndex;
+            return BrowserCommandLineFlags.ExtractIntegerValue(args, BrowserCommandLineFlags.MainDisplay) ?? DefaultMainDisplayIndex;
         }
 
 
         public static int DetectSecondaryDisplayIndex(string args)
         {
-            return BrowserCommandLineFlags.ExtractIntegerValue(args, "--melrivik-dual=") ?? DefaultSecondDisplayIndex;
+            return BrowserCommandLineFlags.ExtractIntegerValue(args, BrowserCommandLineFlags.DualDisplay) ?? DefaultSecondDisplayIndex;
         }
 
 
@@ -230,22 +230,22 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Configuration
         /// </summary>
         public static bool DetectAutoRestoreFocus(string args)
         {
-            return BrowserCommandLineFlags.Contains(args, "--melrivik-window-restore-focus") ||
-                   BrowserCommandLineFlags.Contains(args, "--melrivik-window-restore");
+            return BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.WindowRestoreFocus) ||
+                   BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.WindowRestore);
         }
 
 
         public static bool DetectAutoRestorePosition(string args)
         {
-            return BrowserCommandLineFlags.Contains(args, "--melrivik-window-restore-position") ||
-                   BrowserCommandLineFlags.Contains(args, "--melrivik-window-restore");
+            return BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.WindowRestorePosition) ||
+                   BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.WindowRestore);
         }
 
 
         public static bool DetectAutoRestoreMaximize(string args)
         {
-            return BrowserCommandLineFlags.Contains(args, "--melrivik-window-restore-maximize") ||
-                   BrowserCommandLineFlags.Contains(args, "--melrivik-window-restore");
+            return BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.WindowRestoreMaximize) ||
+                   BrowserCommandLineFlags.Contains(args, BrowserCommandLineFlags.WindowRestore);
         }
     }
 }

@@ -211,7 +211,7 @@ public sealed partial class DorroRen : Page
         }
     }
 
-    private async void MenuFlyouDelete_OnClick(object sender, RoutedEventArgs e)
+    private async void MenuFlyoutDelete_OnClick(object sender, RoutedEventArgs e)
     {
         AuthDialog authDialog;
 

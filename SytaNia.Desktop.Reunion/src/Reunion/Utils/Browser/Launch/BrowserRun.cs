@@ -65,9 +65,7 @@ namespace SytaNia.Desktop.Reunion.Utils.Browser.Launch
         {
             // Returns false for configs that open in the internal web view. If a run is already active it
             // still returns true and only logs a warning, so callers still get true.
-            var conf2 = conf.BrowserType;
-
-            if (SytaNia.Desktop.Reunion.Utils.Browser.Configuration.BrowserStartupConfig.DetectBrowser(conf.WebView2Arguments, conf2) == MelriVik.Omni.Domain.DataModel.Base.Setup.BrowserType.Internal)
+            if (SytaNia.Desktop.Reunion.Utils.Browser.Configuration.BrowserStartupConfig.DetectBrowser(conf.WebView2Arguments, conf.BrowserType) == MelriVik.Omni.Domain.DataModel.Base.Setup.BrowserType.Internal)
             {
                 return false;
             }

@@ -10,7 +10,7 @@ namespace SytaNia.Desktop.Converter;
 /// </summary>
 public class BoolToInvisibilityConverter : IValueConverter {
     public object Convert(object value, Type targetType, object parameter, string language) {
-        if ((bool)value == true) {
+        if ((bool)value) {
             return Visibility.Collapsed;
         }
         return Visibility.Visible;

@@ -84,7 +84,7 @@ public sealed partial class WebPage : Page
     };
 
     private bool ProgressiveStartupEnabled =>
-        !(CrossSettings.Current.GetValueOrDefault("DisableStartupLoadingOverlayKey", false) == true) && WebDetectionUtil.IsPosUrl(Config.Url);
+        !CrossSettings.Current.GetValueOrDefault("DisableStartupLoadingOverlayKey", false) && WebDetectionUtil.IsPosUrl(Config.Url);
 
     private int basicAuthChallengeCount;
 
@@ -641,7 +641,7 @@ public sealed partial class WebPage : Page
     public void ProgressiveStartPageDetection(DetectionState detectionState)
     {
         string elapsedWarning = "";
-        if (detectionState.SameState == false)
+        if (!detectionState.SameState)
         {
             NewStateTime = DateTime.Now;
         }

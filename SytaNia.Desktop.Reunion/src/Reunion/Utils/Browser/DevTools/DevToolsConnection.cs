@@ -259,7 +259,7 @@ public sealed class DevToolsConnection : IDisposable
                         var firstArg = args[0];
                         if (firstArg.TryGetProperty("value", out var firstValue))
                         {
-                            if (firstValue.GetString()?.StartsWith("[MESSAGE_TO_APP]") == true)
+                            if (firstValue.GetString()?.StartsWith(JavascriptInjections.MESSAGE_TO_APPSHELL_IDENTIFIER) == true)
                             {
                                 // Second argument contains the message
                                 var dataArg = args[1];

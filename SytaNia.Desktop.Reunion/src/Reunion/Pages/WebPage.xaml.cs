@@ -348,7 +348,7 @@ public sealed partial class WebPage : Page
                     displayNumber = 1;
             }
 
-            var deferal = args.GetDeferral();
+            var deferral = args.GetDeferral();
             var dualDisplayWindow = new DualDisplayLightWindow(WebviewOnWebMessageReceived, string.Format(resourceLoader.GetString("App_TitleConfig"), Package.Current.Id.Version.Major, Package.Current.Id.Version.Minor, Config.Description), displayNumber);
             dualDisplayWindow.Activate();
             await dualDisplayWindow.InitWindow();
@@ -364,7 +364,7 @@ public sealed partial class WebPage : Page
             }
 
             dualDisplayWindows.Add(args.Name, dualDisplayWindow);
-            deferal.Complete();
+            deferral.Complete();
         }
         else
         {
@@ -428,19 +428,19 @@ public sealed partial class WebPage : Page
         {
         }
 
-        string thisDataOrAnyData;
+        string message;
         try
         {
-            thisDataOrAnyData = args.TryGetWebMessageAsString();
+            message = args.TryGetWebMessageAsString();
         }
         catch (ArgumentException)
         {
             // The page posted an object or a number (console.log(object)): it is read as its JSON text.
-            thisDataOrAnyData = details ?? string.Empty;
+            message = details ?? string.Empty;
         }
-        if (IsJson(thisDataOrAnyData))
+        if (IsJson(message))
         {
-            dynamic jsonData = JsonConvert.DeserializeObject(thisDataOrAnyData);
+            dynamic jsonData = JsonConvert.DeserializeObject(message);
             string function = jsonData?.function;
 
             if (function == "StartDualDisplay")
@@ -492,9 +492,9 @@ public sealed partial class WebPage : Page
                 WindowFocus(id);
             }
         }
-        else if (!string.IsNullOrEmpty(thisDataOrAnyData))
+        else if (!string.IsNullOrEmpty(message))
         {
-            LogService.GetInstance().Log(LogLevel.Info, $"Web Console: {thisDataOrAnyData}", LogType.Console);
+            LogService.GetInstance().Log(LogLevel.Info, $"Web Console: {message}", LogType.Console);
         }
     }
 
@@ -509,7 +509,7 @@ public sealed partial class WebPage : Page
         {
             try
             {
-                Newtonsoft.Json.Linq.JToken.Parse(input);
+                Newtonsoft.Json.Linq.JToken.Parse(strInput);
                 return true;
             }
             catch (JsonReaderException)
@@ -660,14 +660,14 @@ public sealed partial class WebPage : Page
             }
         }
 
-        string str = "";
+        string statusText = "";
         switch (detectionState.State)
         {
             case DomState.BcLoading:
-                str = resourceLoader.GetString("WebPage_LoadingBc");
+                statusText = resourceLoader.GetString("WebPage_LoadingBc");
                 break;
             case DomState.PosLoading:
-                str = resourceLoader.GetString("WebPage_LoadingPos");
+                statusText = resourceLoader.GetString("WebPage_LoadingPos");
                 break;
             case DomState.Waiting:
                 break;
@@ -675,12 +675,12 @@ public sealed partial class WebPage : Page
                 break;
             default:
                 LogStartup($"Unhandled status [{detectionState.State}]");
-                str = resourceLoader.GetString("WebPage_WorkingOnIt");
+                statusText = resourceLoader.GetString("WebPage_WorkingOnIt");
                 break;
         }
 
-        if (!string.IsNullOrEmpty(str))
-            ProgressiveStartUpdate(str + elapsedWarning);
+        if (!string.IsNullOrEmpty(statusText))
+            ProgressiveStartUpdate(statusText + elapsedWarning);
     }
 
 
@@ -979,12 +979,12 @@ public sealed partial class WebPage : Page
         }
     }
 
-    private void GoBackOrNavigateTo(Type backupPage)
+    private void GoBackOrNavigateTo(Type fallbackPage)
     {
         if (Frame.CanGoBack)
             Frame.GoBack();
         else
-            Frame.Navigate(backupPage);
+            Frame.Navigate(fallbackPage);
     }
 
     private async Task StartPos()
@@ -1050,8 +1050,8 @@ public sealed partial class WebPage : Page
             if (connected)
                 break;
 
-            // Wait the amount of miliseconds and retry
-            await Task.Delay(1000);
+            // Wait the amount of milliseconds and retry
+            await Task.Delay(ServiceUptime.CheckInterval);
         }
     }
 
@@ -1369,8 +1369,8 @@ public sealed partial class WebPage : Page
         // If we have a start time then keep the splash for at least 3sec
         if (((WebViewModel)DataContext).IsLoading && SplashStartTime != null)
         {
-            var elapsedMs = ((DateTime.UtcNow - SplashStartTime)?.TotalMilliseconds ?? null).Value;
-            var remainingMs = (int)(elapsedMs - 3000);
+            var elapsedMs = (DateTime.UtcNow - SplashStartTime.Value).TotalMilliseconds;
+            var remainingMs = (int)(elapsedMs - MinimumSplashVisible);
             if (remainingMs < 0)
             {
                 await Task.Delay(-remainingMs);

@@ -53,10 +53,10 @@ namespace SytaNia.Desktop.Reunion.Pages
 			}
 		}
 
-		private ObservableCollection<SettingsConfig> config;
+		private ObservableCollection<SettingsConfig> configs;
 		public ObservableCollection<SettingsConfig> Configs
 		{
-			get => config;
+			get => configs;
 			set
 			{
 				// The current selection is remembered here so that the SelectedConfig setter can
@@ -64,13 +64,13 @@ namespace SytaNia.Desktop.Reunion.Pages
 				// be different instances. While lastSelected is set, the next SelectedConfig
 				// assignment ignores the value it is given.
 				lastSelected = selectedConfig;
-				config = value;
+				configs = value;
 
 				NotifyPropertyChanged("Configs");
 
-				if (config.Any())
+				if (configs.Any())
 				{
-					ConfigToCopy = config[0];
+					ConfigToCopy = configs[0];
 				}
 				else
 				{
@@ -164,7 +164,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 					// This restores the selection saved by the Configs setter, matched by Id. If
 					// that Id is no longer in the list, the selection becomes null. lastSelected
 					// is cleared so that later assignments work normally again.
-					selectedConfig = config.FirstOrDefault(x => x.Id == lastSelected.Id);
+					selectedConfig = configs.FirstOrDefault(x => x.Id == lastSelected.Id);
 					lastSelected = null;
 				}
 				else
@@ -225,9 +225,9 @@ namespace SytaNia.Desktop.Reunion.Pages
 					else
 					{
 						var errorMessages = new List<string>();
-						foreach (UrlErrorCode ErrorCode in url.Errors)
+						foreach (UrlErrorCode errorCode in url.Errors)
 						{
-							var message = SimplifiedUrlModel.LocalizeError(ErrorCode);
+							var message = SimplifiedUrlModel.LocalizeError(errorCode);
 							errorMessages.Add(message);
 						}
 
@@ -810,8 +810,8 @@ namespace SytaNia.Desktop.Reunion.Pages
 		}
 
 		/// <summary>
-		/// Type 0 marks the hardware station request and Type 1 the service tier request. A service
-		/// with an empty name is left out, so the list may be empty.
+		/// One request for the hardware station and one for the service tier. A service with an
+		/// empty name is left out, so the list may be empty.
 		/// </summary>
 		public List<AppShellToolServiceRequest> GetServiceRequests()
 		{
@@ -825,7 +825,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 					ComputerName = SelectedConfig.HardwareStationComputer,
 					Username = SelectedConfig.HardwareStationUsername,
 					Password = SelectedConfig.HardwareStationPassword,
-					Type = 0,
+					Type = (int)AppShellToolServiceRequestType.HardwareStation,
 				});
 			}
 
@@ -838,7 +838,7 @@ namespace SytaNia.Desktop.Reunion.Pages
 					ComputerName = SelectedConfig.ServiceTierComputer,
 					Username = SelectedConfig.ServiceTierUsername,
 					Password = SelectedConfig.ServiceTierPassword,
-					Type = 1,
+					Type = (int)AppShellToolServiceRequestType.ServiceTier,
 				});
 			}
 
@@ -934,9 +934,9 @@ namespace SytaNia.Desktop.Reunion.Pages
 			}
 			else
 			{
-				if (int.TryParse(SelectedConfig.HardwareStationPort, out int input))
+				if (int.TryParse(SelectedConfig.HardwareStationPort, out int hardwareStationPort))
 				{
-					hardwareServiceConnected = await configService.CheckServiceConnectionAsync(SelectedConfig.HardwareStationComputer, input);
+					hardwareServiceConnected = await configService.CheckServiceConnectionAsync(SelectedConfig.HardwareStationComputer, hardwareStationPort);
 				}
 			}
 

@@ -16,8 +16,7 @@ namespace SytaNia.Desktop.Reunion.Utils
                 if (cancellationToken.IsCancellationRequested)
                     return false;
 
-                bool cond = await condition();
-                if (cond)
+                if (await condition())
                     return true;
 
                 await Task.Delay(pollIntervalMs, cancellationToken);

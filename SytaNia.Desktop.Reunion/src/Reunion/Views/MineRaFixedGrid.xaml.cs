@@ -40,14 +40,14 @@ namespace SytaNia.Desktop.Reunion.Views
         /// ItemDependencyProperty
         /// </summary>
         public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(ObservableCollection<MelriVik.Omni.Domain.DataModel.Base.Setup.SettingsConfig>), typeof(MineRaFixedGrid),
-            new PropertyMetadata(null, OnLabelChanged));
+            new PropertyMetadata(null, OnItemsChanged));
 
         /// <summary>
-        /// On Label changed handler
+        /// Items changed handler
         /// </summary>
         /// <param name="dependency"></param>
         /// <param name="eventArgs"></param>
-        private static void OnLabelChanged(DependencyObject dependency, DependencyPropertyChangedEventArgs eventArgs)
+        private static void OnItemsChanged(DependencyObject dependency, DependencyPropertyChangedEventArgs eventArgs)
         {
             // The callback is static, so the target is checked before rebuilding; it runs only
             // when the Items property itself is assigned.
